@@ -541,34 +541,34 @@ namespace Meltazo
 				SoundCoreObject scObject = this.GetSoundCoreObject();
 				if (scObject != null)
 				{
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicThxSurround))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrCMSS3D))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXSurroundEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXSurroundValue);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicCrystal))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrCrystalizer))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXCrystalEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXCrystalValue);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicBass))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrXBass))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXBassEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXBassValue);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXBassFreqValue);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicSmartVol))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrSmartVolume))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXSmrtVolEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXSmrtVolValue);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXSmrtVolMode);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicDlgPlus))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrDialogPlus))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXDlgPlusEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.THXDlgPlusValue);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMusicEQ))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrGraphicEQ))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.EqualizerEnable);
 						AddCurrentValueListWithPresetString(scObject, MeltazoControlID.EqualizerActivePreset);
@@ -584,25 +584,25 @@ namespace Meltazo
 						AddCurrentValueListWithString(scObject, MeltazoControlID.EqualizerBand9);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.EqualizerBand10);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMicVoiceEffects))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrVIP_VoiceFX))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicVoiceFXEnable);
 						AddCurrentValueListWithPresetString(scObject, MeltazoControlID.MicVoiceFXActivePreset);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMicSmartVol))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrVIP_MicSmartVolume))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicSmrtVolEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicSmrtVolValue);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMicNoiseReduce))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrVIP_NoiseReduction))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicNoiseEnable);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMicEcho))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrVIP_AEC))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicEchoEnable);
 					}
-					if (scObject.HasFeatureID(CTSoundCore._etFeature.etfMicVoiceFocusing))
+					if (scObject.HasFeatureID(CTSoundCore._etFeature.ftrVIP_MicArray))
 					{
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicVoiceFcsEnable);
 						AddCurrentValueListWithString(scObject, MeltazoControlID.MicVoiceFcsValue);

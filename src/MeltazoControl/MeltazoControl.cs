@@ -243,9 +243,9 @@ namespace Meltazo {
                 return CurrentRecordingCtrl.CurrentContextID;
             // For internal test
             else if (bInternalTest)
-                return _etContext.CMSS3DHeadphones;
+                return _etContext.ctxTHXTruStudioPCMusicQuattro;
             else
-                return _etContext.None;
+                return _etContext.ctxNone;
         }
 
         /// <summary>
@@ -284,9 +284,9 @@ namespace Meltazo {
             if (AContext == GetCurrentModeID() && !AForceChange)
                 return false;
             else if (CurrentPlaybackCtrl != null)
-                return CurrentPlaybackCtrl.SetContext(AContext, _etRestoreState.GlobalSet);
+                return CurrentPlaybackCtrl.SetContext(AContext, _etRestoreState.rsSoftReset);
             else if (CurrentRecordingCtrl != null)
-                return CurrentRecordingCtrl.SetContext(AContext, _etRestoreState.GlobalSet);
+                return CurrentRecordingCtrl.SetContext(AContext, _etRestoreState.rsSoftReset);
             return false;            
         }        
 
@@ -319,7 +319,7 @@ namespace Meltazo {
                 Feature.ToString() + " + " + ParamID.ToString("X") + " - " + AEndpointID);
 
             // For hardware profile, upper 16 bits carry the multi name id
-            if (Feature == _etFeature.HWProfile_Ctrl) {                
+            if (Feature == _etFeature.ftrEffectsProfile) {                
                 uint New32 = AEventInfo.eventData.callbackParam.paramId;                                
                 ParamID = New32 & 0xFFFF;
                 MultiNameID = (New32 >> 16) & 0xFFFF;
@@ -362,93 +362,93 @@ namespace Meltazo {
         public MeltazoControlID GetMeltazoControlID(_etFeature AFeatureID, uint AParamID) {
             // Map between feature id to meltazo control id
             switch (AFeatureID) {
-                case _etFeature.Meltazo:
+                case _etFeature.ftrMeltazoDeviceControl:
                     return GetMeltazoControlIDMeltazoDeviceControl(AParamID);
-                case _etFeature.Processing:
+                case _etFeature.ftrProcessingControl:
                     return GetMeltazoControlIDProcessingCtrl(AParamID);
-                case _etFeature.HWProfile:
+                case _etFeature.ftrHWProfileControl:
                     return GetMeltazoControlIDHWProfileCtrl(AParamID);
 
                 // Master Control
-                case _etFeature.THXMstrCtrl:
+                case _etFeature.ftrEfxMasterControl:
                     return GetMeltazoControlIDEfxMasterControl(AParamID);
-                case _etFeature.DirectMonitor:
+                case _etFeature.ftrDirectMonitorControl:
                     return GetMeltazoControlIDDirectMonitorControl(AParamID);
 
                 // Playback - THX postfix
-                case _etFeature.THX_CMSS_3D:
+                case _etFeature.ftrCMSS3D:
                     return GetMeltazoControlIDCMSS3D(AParamID);
-                case _etFeature.THX_DialogPlus:
+                case _etFeature.ftrDialogPlus:
                     return GetMeltazoControlIDDialogPlus(AParamID);
-                case _etFeature.THX_SmartVolume:
+                case _etFeature.ftrSmartVolume:
                     return GetMeltazoControlIDSmartVolume(AParamID);
-                case _etFeature.THX_Crystalizer:
+                case _etFeature.ftrCrystalizer:
                     return GetMeltazoControlIDCrystalizer(AParamID);
-                case _etFeature.Equalizer:
+                case _etFeature.ftrGraphicEQ:
                     return GetMeltazoControlIDGraphicEQ(AParamID);
-                case _etFeature.THX_Bass:
+                case _etFeature.ftrXBass:
                     return GetMeltazoControlIDXBass(AParamID);
-                case _etFeature.MultiSpeakerManagement:
+                case _etFeature.ftrBassManagement:
                     return GetMeltazoControlIDBassMgt(AParamID);
                 // Playback - 3D
-                case _etFeature.THX_SpeakerEq:
+                case _etFeature.ftrSpeakerEnhancement:
                     return GetMeltazoControlIDSpkEnhancement(AParamID);
-                case _etFeature.THX_SimpleSurround:
+                case _etFeature.ftrSimpleSurround:
                     return GetMeltazoControlIDSimpleSurround(AParamID);
-                case _etFeature.THX_Surround:
+                case _etFeature.ftrSurroundType:
                     return GetMeltazoControlIDSurroundType(AParamID);
-                case _etFeature.THX_EAXEnvironment:
+                case _etFeature.ftrEAXEnvironment:
                     return GetMeltazoControlIDEAXEnviron(AParamID);
                 // Playback - EAX
-                case _etFeature.THX_EAX3Buffer:
+                case _etFeature.ftrEAX3:
                     return GetMeltazoControlIDEAX3(AParamID);
-                case _etFeature.THX_LineNoiseReduction:
+                case _etFeature.ftrLineNoiseReduction:
                     return GetMeltazoControlIDLineNoiseReduction(AParamID);
 
                 // Record - Microphone
                 // Microphone - VoiceFX
-                case _etFeature.VIP_VoiceFX:
+                case _etFeature.ftrVIP_VoiceFX:
                     return GetMeltazoControlIDVIP_VoiceFX(AParamID);
-                case _etFeature.THX_NoiseReduction:
+                case _etFeature.ftrVIP_NoiseReduction:
                     return GetMeltazoControlIDNoiseReduction(AParamID);
-                case _etFeature.VIP_AEC:
+                case _etFeature.ftrVIP_AEC:
                     return GetMeltazoControlIDVIP_AEC(AParamID);
-                case _etFeature.THX_MicSmartVolume:
+                case _etFeature.ftrVIP_MicSmartVolume:
                     return GetMeltazoControlIDMicSmartVolume(AParamID);
-                case _etFeature.VIP_MicArray:
+                case _etFeature.ftrVIP_MicArray:
                     return GetMeltazoControlIDVIP_MicArray(AParamID);
                 // Microphone - Equalizer
-                case _etFeature.VIP_MicEQ:
+                case _etFeature.ftrVIP_MicEQ:
                     return GetMeltazoControlIDVIP_MicEQ(AParamID);
-                case _etFeature.VIP_DualMic:
+                case _etFeature.ftrVIP_DualMic:
                     return GetMeltazoControlIDVIP_DualMicEndFiring(AParamID);
                 // Microphone - ANC
-                case _etFeature.THX_ANC:
+                case _etFeature.ftrANC:
                     return GetMeltazoControlIDANC(AParamID);
                 // Cinematic Audio
-                case _etFeature.Cine_DolbyDigital:
+                case _etFeature.ftrDolbyDigital:
                     return GetMeltazoControlIDDolbyDigital(AParamID);
-                case _etFeature.Cine_DDLive:
+                case _etFeature.ftrDDLive:
                     return GetMeltazoControlIDDDLive(AParamID);
-                case _etFeature.Cine_DTSInteractive:
+                case _etFeature.ftrDTSInteractive:
                     return GetMeltazoControlIDDTSInteractive(AParamID);
 
                 // Advance
-                case _etFeature.XE2Control:
+                case _etFeature.ftrXena2Control:
                     return GetMeltazoControlIDXena2Control(AParamID);
-                case _etFeature.BatteryInformation:
+                case _etFeature.ftrBattery:
                     return GetMeltazoControlIDBattery(AParamID);
-                case _etFeature.LEDControl:
+                case _etFeature.ftrLEDControl:
                     return GetMeltazoControlIDLEDControl(AParamID);
-                case _etFeature.SirenControl:
+                case _etFeature.ftrSirenControl:
                     return GetMeltazoControlIDSirenControl(AParamID);
-                case _etFeature.USBPowerOverdrive:
+                case _etFeature.ftrUSBPowerOverdrive:
                     return GetMeltazoControlIDUSBPowerOverdrive(AParamID);
-                case _etFeature.BluetoothAutoConnect:
+                case _etFeature.ftrBluetoothAutoConnect:
                     return GetMeltazoControlIDBluetoothAutoConnect(AParamID);
-                case _etFeature.HWProfile_Ctrl:
+                case _etFeature.ftrEffectsProfile:
                     return GetMeltazoControlIDHWProfile(AParamID);
-                case _etFeature.DeviceControlPermission:
+                case _etFeature.ftrDeviceControlPermission:
                     return GetMeltazoControlIDDeviceControlPermission(AParamID);
 
                 default:
@@ -1203,9 +1203,9 @@ namespace Meltazo {
             // For internal test
             else if (bInternalTest) {
                 List<_etContext> TestContextList = new List<_etContext>();
-                TestContextList.Add(_etContext.CMSS3DHeadphones);
-                TestContextList.Add(_etContext.CMSS3DGame);
-                TestContextList.Add(_etContext.CMSS3DMovies);
+                TestContextList.Add(_etContext.ctxTHXTruStudioPCMusicQuattro);
+                TestContextList.Add(_etContext.ctxTHXTruStudioPCGame);
+                TestContextList.Add(_etContext.ctxTHXTruStudioPCMovieForte);
                 return TestContextList;
             }
             // Return null to indicate invalid 

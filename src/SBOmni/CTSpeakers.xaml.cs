@@ -11,7 +11,6 @@ namespace Meltazo
 {
     #region CTSpeaker definition
 
-    public delegate void SpeakerTestStatusChangedEventHandler<TStatus>(SpeakerTestStatusID status);
     public partial class CTSpeakers : UserControl
     {
         /// <summary>

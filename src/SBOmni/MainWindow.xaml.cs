@@ -1625,7 +1625,7 @@ namespace Meltazo
 
             switch (AEventMask)
             {
-                case CTSoundCore._etEventMask.ET_EventMask_ParameterChanged:
+                case CTSoundCore._etEventMask.EvtHardwareStatus:
                     if (SpkHWProfileMgr != null) SpkHWProfileMgr.HandleFeatureRequery(AEndpointID);
                     if (MicHWProfileMgr != null) MicHWProfileMgr.HandleFeatureRequery(AEndpointID);
 
@@ -1633,13 +1633,13 @@ namespace Meltazo
 
                     break;
 
-                case CTSoundCore._etEventMask.ET_EventMask_ModeChanged:
+                case CTSoundCore._etEventMask.EvtContextStatus:
                     RefreshModeChange();
                     break;
 
-                case CTSoundCore._etEventMask.ET_EventMask_InterMod:
-                case CTSoundCore._etEventMask.ET_EventMask_IntraMod:
-                case CTSoundCore._etEventMask.ET_EventMask_ExternalChange:
+                case CTSoundCore._etEventMask.EvtValueChanged:
+                case CTSoundCore._etEventMask.EvtValueRangeChanged:
+                case CTSoundCore._etEventMask.EvtJackStatus:
 
                     if (AID != MeltazoControlID.Invalid)
                     {
@@ -1653,7 +1653,7 @@ namespace Meltazo
                     }
                     break;
 
-                case CTSoundCore._etEventMask.ET_EventMask_UIPropertyChanged:
+                case CTSoundCore._etEventMask.EvtButtonPress:
                     break;
             }
 

@@ -26,7 +26,7 @@ namespace Meltazo
         public static void SetFirstTimeProperty(DependencyObject d, bool use) { d.SetValue(FirstTimeProperty, use); }
         public static bool GetFirstTimeProperty(DependencyObject d) { return (bool)d.GetValue(FirstTimeProperty); }
 
-        public static DependencyProperty MiniviewContextProperty = DependencyProperty.Register("MiniviewContext", typeof(CTSoundCore._etContext), typeof(MiniviewSelectionPage), new PropertyMetadata(CTSoundCore._etContext.ctxMusic, new
+        public static DependencyProperty MiniviewContextProperty = DependencyProperty.Register("MiniviewContext", typeof(CTSoundCore._etContext), typeof(MiniviewSelectionPage), new PropertyMetadata(CTSoundCore._etContext.ctxTHXTruStudioPCMusicQuattro, new
             PropertyChangedCallback(OnContextChanged)));
         public static void SetMiniviewContextProperty(DependencyObject d, CTSoundCore._etContext use) { d.SetValue(MiniviewContextProperty, use); }
         public static CTSoundCore._etContext GetMiniviewContextProperty(DependencyObject d) { return (CTSoundCore._etContext)d.GetValue(MiniviewContextProperty); }

@@ -1496,7 +1496,7 @@ namespace Meltazo
             uint UIValue;
             XmlElement xmlNode;
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProSurround))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrCMSS3D))
             {
 	            // To create an Surround node
 	            xmlNode = xmlDoc.CreateElement(strXMLSurround);
@@ -1510,7 +1510,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProSimpleSurround))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrSimpleSurround))
             {
                 // To create an Simple Surround node
                 xmlNode = xmlDoc.CreateElement(strXMLSimpleSurround);
@@ -1524,7 +1524,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProCrystalizer))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrCrystalizer))
             {
                 // To create an Crystalizer node
                 xmlNode = xmlDoc.CreateElement(strXMLCrystalizer);
@@ -1538,7 +1538,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProBass))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrXBass))
             {
                 // To create an Bass node
                 xmlNode = xmlDoc.CreateElement(strXMLBass);
@@ -1555,7 +1555,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProSmartVolume))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrSmartVolume))
             {
                 // To create an Smart Volume node
                 xmlNode = xmlDoc.CreateElement(strXMLSmartVolume);
@@ -1572,7 +1572,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerTHXProDialogPlus))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrDialogPlus))
             {
                 // To create an Dialog Plus node
                 xmlNode = xmlDoc.CreateElement(strXMLDialogPlus);
@@ -1595,7 +1595,7 @@ namespace Meltazo
             XmlElement xmlNode;
 
             // To set Voice FX
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.CaptureVoiceEffectPreset))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrVIP_VoiceFX))
             {
                 // create an Avatar Vox node
                 xmlNode = xmlDoc.CreateElement(strXMLVoiceFX);
@@ -1608,7 +1608,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.CaptureSmartVolume))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrVIP_MicSmartVolume))
             {
                 // To create an Smart Volume node
                 xmlNode = xmlDoc.CreateElement(strXMLVIPSmartVolume);
@@ -1622,7 +1622,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.CaptureNoiseReduction))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrVIP_NoiseReduction))
             {
                 // To create an node
                 xmlNode = xmlDoc.CreateElement(strXMLNoiseReduction);
@@ -1633,7 +1633,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.CaptureAEC))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrVIP_AEC))
             {
                 // To create an node
                 xmlNode = xmlDoc.CreateElement(strXMLAEC);
@@ -1644,7 +1644,7 @@ namespace Meltazo
                 xmlEle.AppendChild(xmlNode);
             }
 
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.CaptureVoiceFocus))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrVIP_MicArray))
             {
 	            // To create an node
 	            xmlNode = xmlDoc.CreateElement(strXMLVoiceFcs);
@@ -1676,7 +1676,7 @@ namespace Meltazo
 
         private void InsertSpeakerSettings(XmlDocument xmlDoc, XmlElement xmlEle)
         {
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerSWFManagement))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrBassManagement))
             {
                 bool   BValue;
                 float  FValue;
@@ -1700,7 +1700,7 @@ namespace Meltazo
 
         private void InsertCinematicSettings(XmlDocument xmlDoc, XmlElement xmlEle)
         {
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.Cinematic))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrDolbyDigital))
             {
                 uint IValue;
                 XmlElement xmlNode;
@@ -1745,7 +1745,7 @@ namespace Meltazo
 
         private void InsertEqualizerSettings(XmlDocument xmlDoc, XmlElement xmlEle)
         {
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.GraphicEqualizer))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrGraphicEQ))
             {
                 bool   BValue;
                 float  FValue;
@@ -1800,7 +1800,7 @@ namespace Meltazo
 
         private void InsertEAXReverbSettings(XmlDocument xmlDoc, XmlElement xmlEle)
         {
-            if(MalCtrl.HasFeatureID(_etFeature.FeatureID.SpeakerEAXEnvironmentalReverb))
+            if(MalCtrl.HasFeatureID(_etFeature.ftrEAXEnvironment))
             {
                 bool BValue;
                 float FValue;
@@ -1816,7 +1816,7 @@ namespace Meltazo
                 if(MalCtrl.GetParamFloat(MeltazoControlID.EAXEnvValue, out FValue))
                     xmlNode.SetAttribute(strXMLLevel, FValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-                if(MalCtrl.HasFeatureID(_etFeature.FeatureID.EAXENVActivePreset))
+                if(MalCtrl.HasFeatureID(_etFeature.ftrEAX3))
                 {
                     if(MalCtrl.GetActivePreset(MeltazoControlID.EAX3ActivePreset, out IValue))
                         xmlNode.SetAttribute(strXMLPreset, IValue.ToString());

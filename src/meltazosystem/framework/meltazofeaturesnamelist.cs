@@ -17,33 +17,27 @@ namespace Meltazo {
 
             FeatureNameList = new string[MeltazoFeaturesList.TotalMeltazoFeaturesPage];
 
-            FeatureNameList[(int)MeltazoFeaturesID.ContentProfileTHX] = MeltazoUtil.GetResourceString("resStrFtTHXTruStudioPro");
-            FeatureNameList[(int)MeltazoFeaturesID.PageAudioInLineIn] = MeltazoUtil.GetResourceString("resStrFtMicLineIn");
-            FeatureNameList[(int)MeltazoFeaturesID.PageScoutMode] = MeltazoUtil.GetResourceString("resStrFtScoutMode");
+            FeatureNameList[(int)MeltazoFeaturesID.THXTruStudioPro] = MeltazoUtil.GetResourceString("resStrFtTHXTruStudioPro");
+            FeatureNameList[(int)MeltazoFeaturesID.MicLineIn] = MeltazoUtil.GetResourceString("resStrFtMicLineIn");
+            FeatureNameList[(int)MeltazoFeaturesID.ScoutMode] = MeltazoUtil.GetResourceString("resStrFtScoutMode");
             if (ProductInfo.IsHeadsetProduct() == true)
-                FeatureNameList[(int)MeltazoFeaturesID.PageSpkHpNotScout] = MeltazoUtil.GetResourceString("resStrHeadphones");
+                FeatureNameList[(int)MeltazoFeaturesID.SpeakerHeadphone] = MeltazoUtil.GetResourceString("resStrHeadphones");
             else
-                FeatureNameList[(int)MeltazoFeaturesID.PageSpkHpNotScout] = MeltazoUtil.GetResourceString("resStrFtSpeakerHp");
-            FeatureNameList[(int)MeltazoFeaturesID.PageCinematic] = MeltazoUtil.GetResourceString("resStrFtCinematic");
-            FeatureNameList[(int)MeltazoFeaturesID.PageMixer] = MeltazoUtil.GetResourceString("resStrFtMixer");
-            FeatureNameList[(int)MeltazoFeaturesID.PageEQ] = MeltazoUtil.GetResourceString("resStrFtEqualizer");
-            FeatureNameList[(int)MeltazoFeaturesID.PageKaraoke] = MeltazoUtil.GetResourceString("resStrFtKaraoke");
-            FeatureNameList[(int)MeltazoFeaturesID.PageJackSetup] = MeltazoUtil.GetResourceString("resStrFtJackSetup");
-            FeatureNameList[(int)MeltazoFeaturesID.PageEAX] = MeltazoUtil.GetResourceString("resStrFtEAXEffects");
-            FeatureNameList[(int)MeltazoFeaturesID.PageAdvance] = MeltazoUtil.GetResourceString("resStrFtAdvance");
-            FeatureNameList[(int)MeltazoFeaturesID.PageSBUpgrade] = MeltazoUtil.GetResourceString("resStrFtSBUpgrade");
-            FeatureNameList[(int)MeltazoFeaturesID.PageSBGaming] = MeltazoUtil.GetResourceString("resStrFtSBGaming");
-            FeatureNameList[(int)MeltazoFeaturesID.PageXFi] = ""; 
-            FeatureNameList[(int)MeltazoFeaturesID.PageRMA] = ""; 
-            FeatureNameList[(int)MeltazoFeaturesID.PageVoiceClear] = ""; 
-            FeatureNameList[(int)MeltazoFeaturesID.PageTheater3D] = ""; 
-            FeatureNameList[(int)MeltazoFeaturesID.PageSBXEQ] = MeltazoUtil.GetResourceString("resStrFtSBXEQ");
-            FeatureNameList[(int)MeltazoFeaturesID.PageKXMedia] = ""; 
-            FeatureNameList[(int)MeltazoFeaturesID.PageRemoteContrl] = MeltazoUtil.GetResourceString("");
+                FeatureNameList[(int)MeltazoFeaturesID.SpeakerHeadphone] = MeltazoUtil.GetResourceString("resStrFtSpeakerHp");
+            FeatureNameList[(int)MeltazoFeaturesID.Cinematic] = MeltazoUtil.GetResourceString("resStrFtCinematic");
+            FeatureNameList[(int)MeltazoFeaturesID.Mixer] = MeltazoUtil.GetResourceString("resStrFtMixer");
+            FeatureNameList[(int)MeltazoFeaturesID.Equalizer] = MeltazoUtil.GetResourceString("resStrFtEqualizer");
+            FeatureNameList[(int)MeltazoFeaturesID.Karaoke] = MeltazoUtil.GetResourceString("resStrFtKaraoke");
+            FeatureNameList[(int)MeltazoFeaturesID.JackSetup] = MeltazoUtil.GetResourceString("resStrFtJackSetup");
+            FeatureNameList[(int)MeltazoFeaturesID.EAXReverb] = MeltazoUtil.GetResourceString("resStrFtEAXEffects");
+            FeatureNameList[(int)MeltazoFeaturesID.AdvanceFeatures] = MeltazoUtil.GetResourceString("resStrFtAdvance");
+            FeatureNameList[(int)MeltazoFeaturesID.SBUpgradePage] = MeltazoUtil.GetResourceString("resStrFtSBUpgrade");
+            FeatureNameList[(int)MeltazoFeaturesID.SBGamingPage] = MeltazoUtil.GetResourceString("resStrFtSBGaming");
+            FeatureNameList[(int)MeltazoFeaturesID.SBXEqualizer] = MeltazoUtil.GetResourceString("resStrFtSBXEQ");
 
             if(AIsUpper == true) {
                 for(int i=0;i<FeatureNameList.Length;i++)
-                    FeatureNameList[i] = FeatureNameList[i].ToUpper();
+                    FeatureNameList[i] = FeatureNameList[i]?.ToUpper();
             }
         }
 

@@ -230,7 +230,7 @@ namespace Meltazo {
             if ((this.gridTHXSurround.Visibility == Visibility.Visible)) {
                 MeltazoUtil.InitializeSlider(MeltazoControlID.THXSurroundValue, this.sldrTHXSurround);
                 this.EffectWindow.InitializeNormalizer(THXEffectControl.THXEffectMode.THXEffectSurround, this.sldrTHXSurround.MinValue, this.sldrTHXSurround.MaxValue);
-                if ((this.MalCtrl.HasFeatureID(CTSoundCore._etFeature.FEATURE_THX_TRUSTUDIOPRO_CMSS_CHAIN) && this.MalCtrl.HasFeatureID(CTSoundCore._etFeature.FEATURE_THX_TRUSTUDIOPRO_CMSS_DOLBYPLIIMOVIE_CHAIN))) {
+                if ((this.MalCtrl.HasFeatureID(CTSoundCore._etFeature.ftrCMSS3D) && this.MalCtrl.HasFeatureID(CTSoundCore._etFeature.ftrSimpleSurround))) {
                     this.gridTHXSurroundMode.Visibility = Visibility.Visible;
                     MeltazoUtil.InitializeSlider(MeltazoControlID.THXSimpleSurroundValue, this.sldrTHXSimpleSurround);
                     this.EffectWindow.InitializeNormalizer(THXEffectControl.THXEffectMode.THXEffectSimpleSurround, this.sldrTHXSimpleSurround.MinValue, this.sldrTHXSimpleSurround.MaxValue);

@@ -1,0 +1,77 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+
+namespace Meltazo
+{
+    /// <summary>
+    /// General helpers: debug output, conversions of the driver's character buffers, and the
+    /// app's ini files.
+    /// </summary>
+    public static class Util
+    {
+        public static void PrintDebug(string AText)
+        {
+            Debug.WriteLine(AText);
+        }
+
+        /// <summary>UTF-16 characters of a driver buffer, up to the first null.</summary>
+        public static string ConvertToString(UInt16[] AChars)
+        {
+            StringBuilder Text = new StringBuilder();
+            if (AChars != null)
+            {
+                foreach (UInt16 Char in AChars)
+                {
+                    if (Char == 0)
+                        break;
+                    Text.Append((char)Char);
+                }
+            }
+            return Text.ToString();
+        }
+
+        /// <summary>Bytes as hexadecimal text, for debug output.</summary>
+        public static string ConvertToStringX(Byte[] ABytes)
+        {
+            return (ABytes == null) ? "" : BitConverter.ToString(ABytes).Replace("-", "");
+        }
+
+        /// <summary>A UTF-16 byte buffer (such as a preset name), up to the first null.</summary>
+        public static string ConvertToUnicodeString(Byte[] ABytes)
+        {
+            if (ABytes == null)
+                return "";
+            return Encoding.Unicode.GetString(ABytes).Split('\0')[0];
+        }
+
+        /// <summary>The file name of the running program, without folder and extension.</summary>
+        public static string GetAppExeNameWithoutExt()
+        {
+            return Path.GetFileNameWithoutExtension(Environment.ProcessPath);
+        }
+
+        /// <summary>A value from an ini file: the key in its [section], or the default.</summary>
+        public static string GetIniFileString(string AFileName, string ASection, string AKey, string ADefault)
+        {
+            if (!File.Exists(AFileName))
+                return ADefault;
+
+            bool InSection = false;
+            foreach (string RawLine in File.ReadAllLines(AFileName))
+            {
+                string Line = RawLine.Trim();
+                if (Line.StartsWith("[") && Line.EndsWith("]"))
+                {
+                    InSection = string.Equals(Line.Substring(1, Line.Length - 2).Trim(), ASection, StringComparison.OrdinalIgnoreCase);
+                    continue;
+                }
+                int Pos = Line.IndexOf('=');
+                if (InSection && Pos > 0 && string.Equals(Line.Substring(0, Pos).Trim(), AKey, StringComparison.OrdinalIgnoreCase))
+                    return Line.Substring(Pos + 1).Trim();
+            }
+            return ADefault;
+        }
+    }
+}

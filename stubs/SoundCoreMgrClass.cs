@@ -1,0 +1,442 @@
+// Stand-in for the sound card's driver object (SoundCoreMgr, created through COM on Windows).
+// It is the Sound Blaster Omni as the control panel sees it: a playback endpoint with the SBX
+// effects, speaker and equalizer features, and a capture endpoint with the CrystalVoice
+// features. It keeps real state: the contexts, the features and params with their ranges and
+// defaults, values that Set stores and Get returns, enumerated lists, presets that can be
+// selected, saved and deleted, and a call to the registered callback when a value changes.
+// Failures are reported with COMException, as the driver does.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace CTSoundCore
+{
+    public class SoundCoreMgrClass : ISoundCore, IEventNotify
+    {
+        private const int E_FAIL = unchecked((int)0x80004005);
+        private const int E_INVALIDARG = unchecked((int)0x80070057);
+        private const int PresetNameBytes = 64;
+
+        private class Param
+        {
+            public _etFeature Feature;
+            public int Id;
+            public _etParamType Type;
+            public float Min, Max, Step, Default, Value;
+            public bool Ex;
+            public string Name;
+        }
+
+        private class Preset
+        {
+            public int Id;
+            public bool Custom;
+            public string Name;
+            public Dictionary<int, float> Values = new Dictionary<int, float>();
+        }
+
+        private class PresetBank
+        {
+            public int Enum, Active, Save, Delete;
+            public int ActiveId;
+            public List<Preset> Presets = new List<Preset>();
+        }
+
+        private readonly List<_etContext> contexts = new List<_etContext>
+        {
+            _etContext.ctxTHXTruStudioPCMusicQuattro, _etContext.ctxTHXTruStudioPCMovieForte, _etContext.ctxTHXTruStudioPCGame
+        };
+        private readonly List<_etFeature> features = new List<_etFeature>();
+        private readonly List<Param> parameters = new List<Param>();
+        private readonly Dictionary<(_etFeature, int), List<byte[]>> lists = new Dictionary<(_etFeature, int), List<byte[]>>();
+        private readonly Dictionary<_etFeature, PresetBank> banks = new Dictionary<_etFeature, PresetBank>();
+        private _etContext context = _etContext.ctxTHXTruStudioPCMusicQuattro;
+        private string endpointId;
+        private ICallback callback;
+        private uint eventMask;
+
+        /// <summary>The endpoint this object is bound to, or null before BindHardware.</summary>
+        public string EndpointId => endpointId;
+
+        /// <summary>True when bound to a capture endpoint (its MMDevice id starts with {0.0.1.).</summary>
+        public static bool IsCaptureEndpoint(string AEndpointID) =>
+            AEndpointID.StartsWith("{0.0.1.", StringComparison.OrdinalIgnoreCase);
+
+        public void BindHardware(ref _stHardwareInfo hardwareInfo)
+        {
+            string id = FromUShorts(hardwareInfo.info.endpointId);
+            if (hardwareInfo.infoType != _etHardwareInfoType.hwEndpointId || id.Length == 0)
+                throw new COMException("No such endpoint", E_INVALIDARG);
+            endpointId = id;
+            features.Clear();
+            parameters.Clear();
+            lists.Clear();
+            banks.Clear();
+            if (IsCaptureEndpoint(id))
+                DescribeCapture();
+            else
+                DescribePlayback();
+        }
+
+        private void DescribePlayback()
+        {
+            Bool(_etFeature.ftrEfxMasterControl, 2, "SBX Pro Studio", true);
+            Bool(_etFeature.ftrEfxMasterControl, 6, "Scout Mode", false);
+            Bool(_etFeature.ftrCMSS3D, 0, "Surround", false);
+            Float(_etFeature.ftrCMSS3D, 1, "Surround Level", 0, 1, 0.01f, 0.67f);
+            Bool(_etFeature.ftrSimpleSurround, 0, "Stereo Surround", false);
+            Float(_etFeature.ftrSimpleSurround, 1, "Stereo Surround Level", 0, 1, 0.01f, 0.5f);
+            DWord(_etFeature.ftrSurroundType, 0, "Surround Type", 1, 2, 1);
+            Bool(_etFeature.ftrCrystalizer, 0, "Crystalizer", false);
+            Float(_etFeature.ftrCrystalizer, 1, "Crystalizer Level", 0, 1, 0.01f, 0.5f);
+            Bool(_etFeature.ftrXBass, 0, "Bass", false);
+            Float(_etFeature.ftrXBass, 1, "Bass Level", 0, 1, 0.01f, 0.5f);
+            Float(_etFeature.ftrXBass, 2, "Bass Crossover", 50, 300, 10, 80);
+            Bool(_etFeature.ftrDialogPlus, 0, "Dialog Plus", false);
+            Float(_etFeature.ftrDialogPlus, 1, "Dialog Plus Level", 0, 1, 0.01f, 0.5f);
+            Bool(_etFeature.ftrSmartVolume, 0, "Smart Volume", false);
+            Float(_etFeature.ftrSmartVolume, 1, "Smart Volume Level", 0, 1, 0.01f, 0.5f);
+            DWord(_etFeature.ftrSmartVolume, 2, "Smart Volume Mode", 0, 2, 0);
+            Bool(_etFeature.ftrSpeakerEnhancement, 0, "Speaker EQ", false);
+            Bool(_etFeature.ftrGraphicEQ, 0, "Equalizer", false);
+            Float(_etFeature.ftrGraphicEQ, 1, "Pre-amp", -12, 12, 0.5f, 0);
+            for (int band = 1; band <= 10; band++)
+                Float(_etFeature.ftrGraphicEQ, band + 1, "Band " + band, -12, 12, 0.5f, 0);
+            Bank(_etFeature.ftrGraphicEQ, "Flat", null, "Bass Boost", new float[] { 0, 6, 5, 3, 1, 0, 0, 0, 0, 0, 0 },
+                 "Treble Boost", new float[] { 0, 0, 0, 0, 0, 0, 1, 3, 5, 6, 6 });
+            Bool(_etFeature.ftrBassManagement, 0, "Bass Management", false);
+            Float(_etFeature.ftrBassManagement, 1, "Crossover Frequency", 50, 250, 10, 80);
+            Bool(_etFeature.ftrBassManagement, 6, "Bass Boost", false);
+            DWord(_etFeature.ftrProcessingControl, 0, "Speaker Configuration", 0, 0xFFFF, 0x3F);
+            DWord(_etFeature.ftrProcessingControl, 1, "Physical Speakers", 0, 0xFFFF, 0x3F);
+            DWord(_etFeature.ftrProcessingControl, 2, "Full Range Speakers", 0, 0xFFFF, 0x3);
+            List(_etFeature.ftrProcessingControl, 3, "Speaker Configurations", UInts(0x3, 0x33, 0x3F));
+            DWord(_etFeature.ftrMeltazoDeviceControl, 15, "Output", 0, 1, 0);
+            List(_etFeature.ftrMeltazoDeviceControl, 14, "Outputs", UInts(0, 1));
+            DWord(_etFeature.ftrMeltazoDeviceControl, 16, "Headphone Gain", 0, 2, 0);
+            Bool(_etFeature.ftrMeltazoDeviceControl, 17, "Retain Headphone Gain", false);
+        }
+
+        private void DescribeCapture()
+        {
+            Bool(_etFeature.ftrEfxMasterControl, 5, "CrystalVoice", true);
+            Bool(_etFeature.ftrVIP_VoiceFX, 0, "VoiceFX", false);
+            Bank(_etFeature.ftrVIP_VoiceFX, "Neutral", null, "Robot", null, "Female", null);
+            Bool(_etFeature.ftrVIP_MicSmartVolume, 0, "Smart Volume", false);
+            Float(_etFeature.ftrVIP_MicSmartVolume, 1, "Smart Volume Level", 0, 1, 0.01f, 0.5f);
+            Bool(_etFeature.ftrVIP_NoiseReduction, 0, "Noise Reduction", false);
+            Bool(_etFeature.ftrVIP_AEC, 0, "Acoustic Echo Cancellation", false);
+            Bool(_etFeature.ftrVIP_MicArray, 0, "Voice Focus", false);
+            Float(_etFeature.ftrVIP_MicArray, 2, "Voice Focus Angle", 0, 1, 0.01f, 0.5f);
+        }
+
+        private Param Add(_etFeature AFeature, int AId, string AName, _etParamType AType, float AMin, float AMax, float AStep, float ADefault, bool AEx = false)
+        {
+            if (!features.Contains(AFeature))
+                features.Add(AFeature);
+            Param p = new Param { Feature = AFeature, Id = AId, Name = AName, Type = AType, Min = AMin, Max = AMax, Step = AStep, Default = ADefault, Value = ADefault, Ex = AEx };
+            parameters.Add(p);
+            return p;
+        }
+
+        private void Bool(_etFeature AFeature, int AId, string AName, bool ADefault) =>
+            Add(AFeature, AId, AName, _etParamType.ptyBool, 0, 1, 1, ADefault ? 1 : 0);
+
+        private void DWord(_etFeature AFeature, int AId, string AName, uint AMin, uint AMax, uint ADefault) =>
+            Add(AFeature, AId, AName, _etParamType.ptyDWord, AMin, AMax, 1, ADefault);
+
+        private void Float(_etFeature AFeature, int AId, string AName, float AMin, float AMax, float AStep, float ADefault) =>
+            Add(AFeature, AId, AName, _etParamType.ptyFloat, AMin, AMax, AStep, ADefault);
+
+        private void List(_etFeature AFeature, int AId, string AName, List<byte[]> AItems)
+        {
+            Add(AFeature, AId, AName, _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            lists[(AFeature, AId)] = AItems;
+        }
+
+        private static List<byte[]> UInts(params uint[] AValues)
+        {
+            List<byte[]> items = new List<byte[]>();
+            foreach (uint v in AValues)
+                items.Add(BitConverter.GetBytes(v));
+            return items;
+        }
+
+        /// <summary>A preset feature: its enum, active, save and delete params, and its standard presets
+        /// given as name and values of the feature's float params in id order (null: the defaults).</summary>
+        private void Bank(_etFeature AFeature, params object[] ANamesAndValues)
+        {
+            PresetBank bank = new PresetBank { Enum = 256, Active = 258, Save = 259, Delete = 260 };
+            foreach (int id in new[] { bank.Enum, bank.Active, bank.Save, bank.Delete })
+                Add(AFeature, id, "Preset", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            List<Param> levels = parameters.FindAll(p => p.Feature == AFeature && p.Type == _etParamType.ptyFloat);
+            for (int i = 0; i < ANamesAndValues.Length; i += 2)
+            {
+                Preset preset = new Preset { Id = bank.Presets.Count + 1, Name = (string)ANamesAndValues[i] };
+                float[] values = (float[])ANamesAndValues[i + 1];
+                for (int n = 0; n < levels.Count; n++)
+                    preset.Values[levels[n].Id] = values == null ? levels[n].Default : values[n];
+                bank.Presets.Add(preset);
+            }
+            bank.ActiveId = 1;
+            banks[AFeature] = bank;
+        }
+
+        public void EnumContexts(uint index, ref _stContextInfo contextInfo)
+        {
+            CheckBound();
+            if (index >= contexts.Count)
+                throw new COMException("No more contexts", E_FAIL);
+            contextInfo.contextId = contexts[(int)index];
+            contextInfo.szDescription = ToUShorts(contexts[(int)index].ToString());
+        }
+
+        public void GetContext(ref _etContext context)
+        {
+            CheckBound();
+            context = this.context;
+        }
+
+        public void SetContext(_etContext context, _etRestoreState restoreState)
+        {
+            CheckBound();
+            if (!contexts.Contains(context))
+                throw new COMException("No such context", E_INVALIDARG);
+            this.context = context;
+            if (restoreState == _etRestoreState.rsDefault)
+            {
+                foreach (Param p in parameters)
+                    Store(p, p.Default);
+                foreach (PresetBank bank in banks.Values)
+                    bank.ActiveId = 1;
+            }
+            Notify(_etEventMask.EvtContextStatus, _etFeature.ftrInvalid, 0);
+        }
+
+        public void GetContextInfo(_etContext context, ref _stContextInfo contextInfo)
+        {
+            CheckBound();
+            if (!contexts.Contains(context))
+                throw new COMException("No such context", E_INVALIDARG);
+            contextInfo.contextId = context;
+            contextInfo.szDescription = ToUShorts(context.ToString());
+        }
+
+        public void EnumFeatures(_etContext context, uint index, ref _stFeatureInfo featureInfo)
+        {
+            CheckBound();
+            if (index >= features.Count)
+                throw new COMException("No more features", E_FAIL);
+            featureInfo.featureId = features[(int)index];
+            featureInfo.szDescription = ToUShorts(features[(int)index].ToString());
+        }
+
+        public void EnumParams(uint reserved, uint index, _etFeature feature, ref _stParamInfo paramInfo)
+        {
+            CheckBound();
+            List<Param> found = parameters.FindAll(p => p.Feature == feature);
+            if (index >= found.Count)
+                throw new COMException("No more params", E_FAIL);
+            paramInfo = Info(found[(int)index]);
+        }
+
+        public void GetParamInfo(_stParam param, ref _stParamInfo paramInfo)
+        {
+            paramInfo = Info(Find(param));
+        }
+
+        public void GetParamValue(_stParam param, ref _stParamValue paramValue)
+        {
+            Param p = Find(param);
+            if (p.Ex)
+                throw new COMException("Use GetParamValueEx", E_INVALIDARG);
+            paramValue = ToValue(p.Type, p.Value);
+        }
+
+        public void SetParamValue(_stParam param, _stParamValue paramValue)
+        {
+            Param p = Find(param);
+            if (p.Ex || paramValue.paramType != p.Type)
+                throw new COMException("Type mismatch", E_INVALIDARG);
+            float value = p.Type == _etParamType.ptyFloat ? paramValue.paramVal.floatVal
+                        : p.Type == _etParamType.ptyDWord ? paramValue.paramVal.dwordVal
+                        : (paramValue.paramVal.boolVal != 0 ? 1 : 0);
+            if (value < p.Min || value > p.Max)
+                throw new COMException("Value out of range", E_INVALIDARG);
+            Store(p, value);
+        }
+
+        public void GetParamValueEx_unsafe(_stParam param, ref _PARAM_DATA paramData)
+        {
+            Param p = Find(param);
+            if (lists.TryGetValue((p.Feature, p.Id), out List<byte[]> items))
+            {
+                WriteItem(paramData, items);
+                return;
+            }
+            PresetBank bank = BankOf(p);
+            if (p.Id == bank.Enum)
+            {
+                List<byte[]> presets = new List<byte[]>();
+                foreach (Preset preset in bank.Presets)
+                {
+                    byte[] item = new byte[8 + PresetNameBytes];
+                    BitConverter.GetBytes(preset.Custom ? 1 : 0).CopyTo(item, 0);
+                    BitConverter.GetBytes(preset.Id).CopyTo(item, 4);
+                    byte[] name = Encoding.Unicode.GetBytes(preset.Name);
+                    Array.Copy(name, 0, item, 8, Math.Min(name.Length, PresetNameBytes - 2));
+                    presets.Add(item);
+                }
+                WriteItem(paramData, presets);
+            }
+            else if (p.Id == bank.Active)
+                Marshal.WriteInt32(paramData.paramData, bank.ActiveId);
+            else
+                throw new COMException("Write-only param", E_INVALIDARG);
+        }
+
+        public void SetParamValueEx_unsafe(_stParam param, ref _PARAM_DATA paramData)
+        {
+            Param p = Find(param);
+            PresetBank bank = BankOf(p);
+            if (p.Id == bank.Active)
+            {
+                int id = Marshal.ReadInt32(paramData.paramData);
+                Preset preset = bank.Presets.Find(x => x.Id == id) ?? throw new COMException("No such preset", E_INVALIDARG);
+                foreach (KeyValuePair<int, float> value in preset.Values)
+                    Store(parameters.Find(x => x.Feature == p.Feature && x.Id == value.Key), value.Value);
+                bank.ActiveId = id;
+                Notify(_etEventMask.EvtValueChanged, p.Feature, (uint)bank.Active);
+            }
+            else if (p.Id == bank.Save)
+            {
+                byte[] bytes = new byte[Math.Min((int)paramData.paramSize, PresetNameBytes)];
+                Marshal.Copy(paramData.paramData, bytes, 0, bytes.Length);
+                string name = Encoding.Unicode.GetString(bytes).Split('\0')[0];
+                Preset preset = bank.Presets.Find(x => x.Custom && x.Name == name);
+                if (preset == null)
+                {
+                    int id = 0;
+                    bank.Presets.ForEach(x => id = Math.Max(id, x.Id));
+                    preset = new Preset { Id = id + 1, Custom = true, Name = name };
+                    bank.Presets.Add(preset);
+                }
+                foreach (Param level in parameters.FindAll(x => x.Feature == p.Feature && x.Type == _etParamType.ptyFloat))
+                    preset.Values[level.Id] = level.Value;
+                bank.ActiveId = preset.Id;
+                Notify(_etEventMask.EvtValueChanged, p.Feature, (uint)bank.Save);
+            }
+            else if (p.Id == bank.Delete)
+            {
+                int id = Marshal.ReadInt32(paramData.paramData);
+                if (bank.Presets.RemoveAll(x => x.Custom && x.Id == id) == 0)
+                    throw new COMException("Only a custom preset can be deleted", E_INVALIDARG);
+                if (bank.ActiveId == id)
+                    bank.ActiveId = 1;
+                Notify(_etEventMask.EvtValueChanged, p.Feature, (uint)bank.Delete);
+            }
+            else
+                throw new COMException("Read-only param", E_INVALIDARG);
+        }
+
+        public void RegisterEventCallback(uint eventMask, ICallback callback)
+        {
+            this.eventMask = eventMask;
+            this.callback = callback;
+        }
+
+        public void UnregisterEventCallback()
+        {
+            callback = null;
+        }
+
+        private void Store(Param AParam, float AValue)
+        {
+            if (AParam.Value == AValue)
+                return;
+            AParam.Value = AValue;
+            Notify(_etEventMask.EvtValueChanged, AParam.Feature, (uint)AParam.Id);
+        }
+
+        private void Notify(_etEventMask AEvent, _etFeature AFeature, uint AParamId)
+        {
+            if (callback == null || ((uint)AEvent & eventMask) == 0)
+                return;
+            _stEventInfo info = new _stEventInfo { @event = AEvent };
+            info.eventData.callbackParam.featureId = AFeature;
+            info.eventData.callbackParam.paramId = AParamId;
+            callback.EventCallback(info);
+        }
+
+        private static void WriteItem(_PARAM_DATA AData, List<byte[]> AItems)
+        {
+            int index = Marshal.ReadInt32(AData.paramData);
+            if (index < 0 || index >= AItems.Count)
+                throw new COMException("No more items", E_FAIL);
+            Marshal.Copy(AItems[index], 0, AData.paramData + 4, Math.Min(AItems[index].Length, (int)AData.paramSize - 4));
+        }
+
+        private PresetBank BankOf(Param AParam) =>
+            banks.TryGetValue(AParam.Feature, out PresetBank bank) ? bank : throw new COMException("Not a preset param", E_INVALIDARG);
+
+        private void CheckBound()
+        {
+            if (endpointId == null)
+                throw new COMException("Hardware not bound", E_FAIL);
+        }
+
+        private Param Find(_stParam AParam)
+        {
+            CheckBound();
+            int id = (int)AParam.paramId.paramIdInvalid;
+            return parameters.Find(p => p.Feature == AParam.featureId && p.Id == id)
+                   ?? throw new COMException("No such param", E_INVALIDARG);
+        }
+
+        private _stParamInfo Info(Param AParam)
+        {
+            _stParamInfo info = new _stParamInfo { paramType = AParam.Type, szDescription = ToUShorts(AParam.Name) };
+            info.paramId.contextId = context;
+            info.paramId.featureId = AParam.Feature;
+            info.paramId.paramId.paramIdInvalid = (_etParam)AParam.Id;
+            info.defaultVal = ToValue(AParam.Type, AParam.Default);
+            info.minVal = ToValue(AParam.Type, AParam.Min);
+            info.maxVal = ToValue(AParam.Type, AParam.Max);
+            info.stepSize = ToValue(AParam.Type, AParam.Step);
+            return info;
+        }
+
+        private static _stParamValue ToValue(_etParamType AType, float AValue)
+        {
+            _stParamValue value = new _stParamValue { paramType = AType };
+            if (AType == _etParamType.ptyFloat)
+                value.paramVal.floatVal = AValue;
+            else if (AType == _etParamType.ptyDWord)
+                value.paramVal.dwordVal = (uint)AValue;
+            else
+                value.paramVal.boolVal = AValue != 0 ? 1 : 0;
+            return value;
+        }
+
+        private static ushort[] ToUShorts(string AText)
+        {
+            ushort[] chars = new ushort[AText.Length + 1];
+            for (int i = 0; i < AText.Length; i++)
+                chars[i] = AText[i];
+            return chars;
+        }
+
+        private static string FromUShorts(ushort[] AChars)
+        {
+            StringBuilder text = new StringBuilder();
+            if (AChars != null)
+                foreach (ushort c in AChars)
+                {
+                    if (c == 0) break;
+                    text.Append((char)c);
+                }
+            return text.ToString();
+        }
+    }
+}

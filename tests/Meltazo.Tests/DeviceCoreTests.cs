@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using CTSoundCore;
+using Meltazo;
+using Xunit;
+
+namespace Meltazo.Tests
+{
+    public class DeviceCoreTests
+    {
+        [Fact]
+        public void ThxEffectSetReachesTheCardAndReadsBack()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out _);
+
+            Assert.True(malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true));
+            Assert.True(malCtrl.SetParamFloat(MeltazoControlID.THXCrystalValue, 0.8f));
+
+            _stParam param = new _stParam { featureId = _etFeature.ftrCrystalizer };
+            _stParamValue value = new _stParamValue();
+            card.GetParamValue(param, ref value);
+            Assert.Equal(1, value.paramVal.boolVal);
+            Assert.True(malCtrl.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool enabled) && enabled);
+            Assert.True(malCtrl.GetParamFloat(MeltazoControlID.THXCrystalValue, out float level));
+            Assert.Equal(0.8f, level);
+        }
+
+        [Fact]
+        public void ValueOutOfRangeIsRefusedAndTheOldValueStays()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+
+            Assert.False(malCtrl.SetParamFloat(MeltazoControlID.THXSurroundValue, 2.0f));
+            Assert.True(malCtrl.GetParamFloat(MeltazoControlID.THXSurroundValue, out float level));
+            Assert.Equal(0.67f, level);
+            Assert.False(malCtrl.GetParamInt(MeltazoControlID.THXSurroundValue, out _));
+        }
+
+        [Fact]
+        public void ChangeOnTheCardRaisesMeltazoCallbackWithItsControlID()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out SoundCoreMgrClass micCard);
+            List<(_etEventMask, MeltazoControlID, string)> events = new List<(_etEventMask, MeltazoControlID, string)>();
+            malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events.Add((mask, id, endpoint));
+
+            _stParam param = new _stParam { featureId = _etFeature.ftrGraphicEQ };
+            param.paramId.paramIdGraphicEQ = _etParamGraphicEQ.paramIdBand3;
+            card.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyFloat, paramVal = new _utParamVal { floatVal = 4 } });
+            param = new _stParam { featureId = _etFeature.ftrVIP_AEC };
+            micCard.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyBool, paramVal = new _utParamVal { boolVal = 1 } });
+
+            Assert.Equal(new[] {
+                (_etEventMask.EvtValueChanged, MeltazoControlID.EqualizerBand3, StandInCard.PlaybackEndpointID),
+                (_etEventMask.EvtValueChanged, MeltazoControlID.MicEchoEnable, StandInCard.RecordingEndpointID) }, events);
+        }
+
+        [Fact]
+        public void EveryControlIDTheCardReportsMapsBackToItself()
+        {
+            // A value set through SoundCoreObject must come back through the callback under the same ID.
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+            MeltazoControlID last = MeltazoControlID.Invalid;
+            malCtrl.MeltazoCallback += (mask, id, param, endpoint) => last = id;
+            int checkedIDs = 0;
+            foreach (MeltazoControlID id in Enum.GetValues(typeof(MeltazoControlID)))
+            {
+                if (!malCtrl.HasMeltazoControlID(id) || !malCtrl.GetParamInfoRange(id, out _, out double min, out double max, out _, out _))
+                    continue;
+                last = MeltazoControlID.Invalid;
+                Assert.True(malCtrl.SetParamFloat(id, (float)(malCtrl.GetParamFloat(id, out float now) && now == (float)max ? min : max)));
+                Assert.Equal(id, last);
+                checkedIDs++;
+            }
+            Assert.True(checkedIDs > 15);
+        }
+
+        [Fact]
+        public void ChangeContextAndRestoreDefault()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+            List<_etEventMask> events = new List<_etEventMask>();
+            malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events.Add(mask);
+
+            Assert.Contains(_etContext.ctxTHXTruStudioPCGame, malCtrl.GetModeList());
+            Assert.False(malCtrl.ChangeContext(malCtrl.GetCurrentModeID(), false));
+            Assert.True(malCtrl.ChangeContext(_etContext.ctxTHXTruStudioPCGame, false));
+            Assert.Contains(_etEventMask.EvtContextStatus, events);
+            Assert.True(malCtrl.RefreshContext());
+            Assert.Equal(_etContext.ctxTHXTruStudioPCGame, malCtrl.GetCurrentModeID());
+
+            malCtrl.SetParamBool(MeltazoControlID.THXBassEnable, true);
+            malCtrl.SetParamBool(MeltazoControlID.MicNoiseEnable, true);
+            Assert.True(malCtrl.RestoreDefault());
+            Assert.True(malCtrl.GetParamBool(MeltazoControlID.THXBassEnable, out bool bass) && !bass);
+            Assert.True(malCtrl.GetParamBool(MeltazoControlID.MicNoiseEnable, out bool noise) && !noise);
+        }
+
+        [Fact]
+        public void MicrophoneIDsGoToTheRecordingObject()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out SoundCoreMgrClass micCard);
+
+            Assert.True(malCtrl.HasMeltazoControlID(MeltazoControlID.MicVoiceFXEnable));
+            Assert.False(malCtrl.HasMeltazoControlID(MeltazoControlID.MicEqEnable));
+            Assert.True(malCtrl.SetParamBool(MeltazoControlID.MicVoiceFXEnable, true));
+
+            _stParam param = new _stParam { featureId = _etFeature.ftrVIP_VoiceFX };
+            _stParamValue value = new _stParamValue();
+            micCard.GetParamValue(param, ref value);
+            Assert.Equal(1, value.paramVal.boolVal);
+            Assert.Throws<System.Runtime.InteropServices.COMException>(() => card.GetParamValue(param, ref value));
+        }
+
+        [Fact]
+        public void UnboundControlRefusesEverything()
+        {
+            MeltazoControl malCtrl = new MeltazoControl();
+
+            Assert.False(malCtrl.SetParamBool(MeltazoControlID.THXMasterOnOff, true));
+            Assert.False(malCtrl.GetParamBool(MeltazoControlID.THXMasterOnOff, out _));
+            Assert.Equal(_etContext.ctxNone, malCtrl.GetCurrentModeID());
+            Assert.Null(malCtrl.GetModeList());
+            Assert.False(malCtrl.RestoreDefault());
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using CTSoundCore;
+using Meltazo;
+
+namespace Meltazo.Tests
+{
+    /// <summary>
+    /// Does the host's part that COM does on Windows, and nothing more: it puts a stand-in card
+    /// where COM activation would (SoundCoreObject's scMgr/scCtrl), runs the object's own
+    /// InitializeSoundCore, and hands the object to MeltazoControl as BindPlaybackEndpoint and
+    /// BindRecordingEndpoint would.
+    /// </summary>
+    internal static class StandInCard
+    {
+        public const string PlaybackEndpointID = "{0.0.0.00000000}.{5a1c7d3e-0b6f-4c1e-9d6a-2f4e8b7c1a01}";
+        public const string RecordingEndpointID = "{0.0.1.00000000}.{5a1c7d3e-0b6f-4c1e-9d6a-2f4e8b7c1a02}";
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        public static SoundCoreObject Create(string AEndpointID, out SoundCoreMgrClass ACard)
+        {
+            SoundCoreObject scObject = new SoundCoreObject("", AEndpointID);
+            ACard = new SoundCoreMgrClass();
+            typeof(SoundCoreObject).GetField("scMgr", Private).SetValue(scObject, ACard);
+            typeof(SoundCoreObject).GetField("scCtrl", Private).SetValue(scObject, ACard);
+            typeof(SoundCoreObject).GetMethod("InitializeSoundCore", Private).Invoke(scObject, null);
+            return scObject;
+        }
+
+        /// <summary>A MeltazoControl bound to the stand-in card's playback and recording endpoints.</summary>
+        public static MeltazoControl Bind(out SoundCoreMgrClass APlaybackCard, out SoundCoreMgrClass ARecordingCard)
+        {
+            MeltazoControl malCtrl = new MeltazoControl();
+            Attach(malCtrl, "PlaybackCtrlList", Create(PlaybackEndpointID, out APlaybackCard));
+            Attach(malCtrl, "RecordingCtrlList", Create(RecordingEndpointID, out ARecordingCard));
+            malCtrl.SelectPlaybackEndpoint(PlaybackEndpointID);
+            malCtrl.SelectRecordingEndpoint(RecordingEndpointID);
+            return malCtrl;
+        }
+
+        private static void Attach(MeltazoControl AMalCtrl, string AListName, SoundCoreObject AObject)
+        {
+            AObject.evtSoundCoreCallbackHandler += (SoundCoreCallbackHandler)typeof(MeltazoControl).GetField("SoundCoreObjectCallback", Private).GetValue(AMalCtrl);
+            ((List<SoundCoreObject>)typeof(MeltazoControl).GetField(AListName, Private).GetValue(AMalCtrl)).Add(AObject);
+        }
+    }
+}
