@@ -14,9 +14,13 @@ namespace Meltazo.Tests
     /// </summary>
     internal static class StandInCard
     {
-        public const string PlaybackEndpointID = "{0.0.0.00000000}.{5a1c7d3e-0b6f-4c1e-9d6a-2f4e8b7c1a01}";
-        public const string RecordingEndpointID = "{0.0.1.00000000}.{5a1c7d3e-0b6f-4c1e-9d6a-2f4e8b7c1a02}";
+        public static readonly string PlaybackEndpointID, RecordingEndpointID;
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        static StandInCard()
+        {
+            MalLgcyLib.GetSupportedAdapterInfo(out _, out PlaybackEndpointID, out RecordingEndpointID, out _);
+        }
 
         public static SoundCoreObject Create(string AEndpointID, out SoundCoreMgrClass ACard)
         {
