@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -44,6 +45,20 @@ namespace Meltazo
             if (ABytes == null)
                 return "";
             return Encoding.Unicode.GetString(ABytes).Split('\0')[0];
+        }
+
+        /// <summary>A number stored as text (in the invariant culture), or 0.</summary>
+        public static int ConvertStringToInt(string AText)
+        {
+            int Value;
+            return int.TryParse(AText, NumberStyles.Integer, CultureInfo.InvariantCulture, out Value) ? Value : 0;
+        }
+
+        /// <summary>A number stored as text (in the invariant culture), or 0.</summary>
+        public static float ConvertStringToFloat(string AText)
+        {
+            float Value;
+            return float.TryParse(AText, NumberStyles.Float, CultureInfo.InvariantCulture, out Value) ? Value : 0;
         }
 
         /// <summary>The file name of the running program, without folder and extension.</summary>
