@@ -37,7 +37,7 @@ namespace Meltazo
         {
             StopMonitorAudioInputEndpoint();
             if (PlaybackVolumeHandle != IntPtr.Zero)
-                MeltazoLegacy.CSCTUnregisterVolumeCallback(PlaybackVolumeHandle);
+                UnregisterMasterVolumeCallback(PlaybackVolumeHandle);
             PlaybackVolumeHandle = IntPtr.Zero;
             if (DeviceNotifyProc != null)
                 MeltazoLegacy.CSCTUnregisterNotifyCallback(DeviceNotifyProc);
