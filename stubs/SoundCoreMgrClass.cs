@@ -3,7 +3,9 @@
 // effects, speaker and equalizer features, and a capture endpoint with the CrystalVoice
 // features. It keeps real state: the contexts, the features and params with their ranges and
 // defaults, values that Set stores and Get returns, enumerated lists, presets that can be
-// selected, saved and deleted, and a call to the registered callback when a value changes.
+// selected, saved and deleted, the effects profiles stored on the device (list, info, active
+// profile, detail, avatar, save, load and restore), and a call to the registered callback when
+// a value changes.
 // Failures are reported with COMException, as the driver does.
 using System;
 using System.Collections.Generic;
@@ -36,6 +38,15 @@ namespace CTSoundCore
             public Dictionary<int, float> Values = new Dictionary<int, float>();
         }
 
+        /// <summary>A profile stored on the device: its category, attributes and saved effect values.</summary>
+        private class Profile
+        {
+            public uint Main, Sub;
+            public bool Customizable, AutoSave;
+            public byte Avatar;
+            public Dictionary<Param, float> Factory = new Dictionary<Param, float>(), Saved;
+        }
+
         private class PresetBank
         {
             public int Enum, Active, Save, Delete;
@@ -51,6 +62,10 @@ namespace CTSoundCore
         private readonly List<Param> parameters = new List<Param>();
         private readonly Dictionary<(_etFeature, int), List<byte[]>> lists = new Dictionary<(_etFeature, int), List<byte[]>>();
         private readonly Dictionary<_etFeature, PresetBank> banks = new Dictionary<_etFeature, PresetBank>();
+        private readonly List<Profile> profiles = new List<Profile>();
+        // The effect params a profile holds, as its detail lists them: effect group, effect id, param
+        private readonly List<(byte Group, byte Effect, Param Param)> profileEffects = new List<(byte, byte, Param)>();
+        private int activeProfile;
         private _etContext context = _etContext.ctxTHXTruStudioPCMusicQuattro;
         private string endpointId;
         private ICallback callback;
@@ -73,6 +88,9 @@ namespace CTSoundCore
             parameters.Clear();
             lists.Clear();
             banks.Clear();
+            profiles.Clear();
+            profileEffects.Clear();
+            activeProfile = 0;
             if (IsCaptureEndpoint(id))
                 DescribeCapture();
             else
@@ -116,6 +134,12 @@ namespace CTSoundCore
             List(_etFeature.ftrMeltazoDeviceControl, 14, "Outputs", UInts(0, 1));
             DWord(_etFeature.ftrMeltazoDeviceControl, 16, "Headphone Gain", 0, 2, 0);
             Bool(_etFeature.ftrMeltazoDeviceControl, 17, "Retain Headphone Gain", false);
+            ProfileEffects(0x96, _etFeature.ftrCMSS3D, 0, 1, _etFeature.ftrDialogPlus, 2, 3, _etFeature.ftrSmartVolume, 4, 5, 6,
+                           _etFeature.ftrCrystalizer, 7, 8, _etFeature.ftrGraphicEQ, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20,
+                           _etFeature.ftrBassManagement, 21, 22, _etFeature.ftrXBass, 24, 25, 23);
+            HWProfile(2, 0, false);
+            HWProfile(1, 0, false, _etFeature.ftrCMSS3D, 0, 1, _etFeature.ftrDialogPlus, 0, 1);
+            HWProfile(3, 0, false, _etFeature.ftrCrystalizer, 0, 1, _etFeature.ftrXBass, 0, 1);
         }
 
         private void DescribeCapture()
@@ -129,6 +153,40 @@ namespace CTSoundCore
             Bool(_etFeature.ftrVIP_AEC, 0, "Acoustic Echo Cancellation", false);
             Bool(_etFeature.ftrVIP_MicArray, 0, "Voice Focus", false);
             Float(_etFeature.ftrVIP_MicArray, 2, "Voice Focus Angle", 0, 1, 0.01f, 0.5f);
+            ProfileEffects(0x95, _etFeature.ftrVIP_AEC, 0, _etFeature.ftrVIP_NoiseReduction, 4, _etFeature.ftrVIP_MicArray, 6, 8,
+                           _etFeature.ftrVIP_VoiceFX, 10, _etFeature.ftrVIP_MicSmartVolume, 44, 45);
+            HWProfile(0x41, 0, true, _etFeature.ftrVIP_NoiseReduction, 0, 1);
+        }
+
+        /// <summary>The effect params that profiles hold (per feature, the effect ids of its params in id
+        /// order), and the effects-profile params.</summary>
+        private void ProfileEffects(byte AGroup, params object[] AFeaturesAndEffects)
+        {
+            _etFeature feature = 0;
+            int n = 0;
+            foreach (object item in AFeaturesAndEffects)
+            {
+                if (item is _etFeature f) { feature = f; n = 0; continue; }
+                List<Param> own = parameters.FindAll(x => x.Feature == feature && !x.Ex);
+                profileEffects.Add((AGroup, (byte)(int)item, own[n++]));
+            }
+            foreach (int id in new[] { 0, 2, 3, 8 })
+                DWord(_etFeature.ftrEffectsProfile, id, "Profile", 0, 0xFF, 0);
+            foreach (int id in new[] { 1, 4, 5, 7 })
+                Add(_etFeature.ftrEffectsProfile, id, "Profile", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+        }
+
+        /// <summary>A factory profile: category, sub-category, auto-save, and the values (feature, param id,
+        /// value) where it differs from the params' defaults.</summary>
+        private void HWProfile(uint AMain, uint ASub, bool AAutoSave, params object[] AChanges)
+        {
+            Profile profile = new Profile { Main = AMain, Sub = ASub, Customizable = true, AutoSave = AAutoSave, Avatar = (byte)(profiles.Count + 1) };
+            foreach ((byte Group, byte Effect, Param Param) e in profileEffects)
+                profile.Factory[e.Param] = e.Param.Default;
+            for (int i = 0; i < AChanges.Length; i += 3)
+                profile.Factory[parameters.Find(x => x.Feature == (_etFeature)AChanges[i] && x.Id == (int)AChanges[i + 1])] = (int)AChanges[i + 2];
+            profile.Saved = new Dictionary<Param, float>(profile.Factory);
+            profiles.Add(profile);
         }
 
         private Param Add(_etFeature AFeature, int AId, string AName, _etParamType AType, float AMin, float AMax, float AStep, float ADefault, bool AEx = false)
@@ -251,7 +309,7 @@ namespace CTSoundCore
             Param p = Find(param);
             if (p.Ex)
                 throw new COMException("Use GetParamValueEx", E_INVALIDARG);
-            paramValue = ToValue(p.Type, p.Value);
+            paramValue = ToValue(p.Type, p.Feature == _etFeature.ftrEffectsProfile && p.Id == 0 ? profiles.Count : p.Value);
         }
 
         public void SetParamValue(_stParam param, _stParamValue paramValue)
@@ -264,7 +322,74 @@ namespace CTSoundCore
                         : (paramValue.paramVal.boolVal != 0 ? 1 : 0);
             if (value < p.Min || value > p.Max)
                 throw new COMException("Value out of range", E_INVALIDARG);
-            Store(p, value);
+            if (p.Feature == _etFeature.ftrEffectsProfile)
+                ProfileCommand(p.Id, (int)value);
+            else
+                Store(p, value);
+        }
+
+        /// <summary>Save (2), load (3) or restore (8) a profile.</summary>
+        private void ProfileCommand(int AParamId, int AIndex)
+        {
+            if (AParamId == 0 || AIndex >= profiles.Count)
+                throw new COMException("No such profile", E_INVALIDARG);
+            Profile profile = profiles[AIndex];
+            if (AParamId == 3)
+            {
+                foreach (KeyValuePair<Param, float> value in profile.Saved)
+                    Store(value.Key, value.Value);
+                activeProfile = AIndex;
+                Notify(_etEventMask.EvtValueChanged, _etFeature.ftrEffectsProfile, 4);
+                return;
+            }
+            if (AParamId == 2 && !profile.Customizable)
+                throw new COMException("The profile cannot be saved", E_INVALIDARG);
+            foreach ((byte Group, byte Effect, Param Param) e in profileEffects)
+                profile.Saved[e.Param] = AParamId == 2 ? e.Param.Value : profile.Factory[e.Param];
+            Notify(_etEventMask.EvtValueChanged, _etFeature.ftrEffectsProfile, ((uint)AIndex << 16) | (uint)(AParamId == 2 ? 5 : 8));
+            Notify(_etEventMask.EvtValueChanged, _etFeature.ftrEffectsProfile, ((uint)AIndex << 16) | 1);
+        }
+
+        /// <summary>Writes the info (1), active profile (4), detail (5) or avatar (7) of the profile whose
+        /// index the buffer starts with.</summary>
+        private void ProfileData(int AParamId, _PARAM_DATA AData)
+        {
+            IntPtr data = AData.paramData;
+            if (AParamId == 4)
+            {
+                Marshal.WriteInt32(data, activeProfile);
+                Marshal.WriteInt32(data, 4, profileEffects.Exists(e => e.Param.Value != profiles[activeProfile].Saved[e.Param]) ? 1 : 0);
+                return;
+            }
+            int index = Marshal.ReadInt32(data);
+            if (index < 0 || index >= profiles.Count)
+                throw new COMException("No such profile", E_INVALIDARG);
+            Profile profile = profiles[index];
+            if (AParamId == 1)
+            {
+                bool isDefault = profileEffects.TrueForAll(e => profile.Saved[e.Param] == profile.Factory[e.Param]);
+                int[] info = { index, (int)profile.Main, (int)profile.Sub, isDefault ? 1 : 0, profile.Customizable ? 1 : 0, profile.AutoSave ? 1 : 0 };
+                Marshal.Copy(info, 0, data, info.Length);
+            }
+            else if (AParamId == 7)
+                Marshal.WriteByte(data, 4, profile.Avatar);
+            else
+            {
+                // stProfileEffectsDetail: count, then a CoTaskMem array that the caller frees, of
+                // stEffectsParamDetail: group, effect, 4 value bytes, padding, param type
+                IntPtr items = Marshal.AllocCoTaskMem(12 * profileEffects.Count);
+                for (int i = 0; i < profileEffects.Count; i++)
+                {
+                    (byte Group, byte Effect, Param Param) e = profileEffects[i];
+                    _stParamValue value = ToValue(e.Param.Type, profile.Saved[e.Param]);
+                    Marshal.WriteByte(items, 12 * i, e.Group);
+                    Marshal.WriteByte(items, 12 * i + 1, e.Effect);
+                    Marshal.Copy(BitConverter.GetBytes(value.paramVal.dwordVal), 0, items + 12 * i + 2, 4);
+                    Marshal.WriteInt32(items, 12 * i + 8, (int)e.Param.Type);
+                }
+                Marshal.WriteInt32(data, 4, profileEffects.Count);
+                Marshal.WriteIntPtr(data, 8, items);
+            }
         }
 
         public void GetParamValueEx_unsafe(_stParam param, ref _PARAM_DATA paramData)
@@ -273,6 +398,11 @@ namespace CTSoundCore
             if (lists.TryGetValue((p.Feature, p.Id), out List<byte[]> items))
             {
                 WriteItem(paramData, items);
+                return;
+            }
+            if (p.Feature == _etFeature.ftrEffectsProfile)
+            {
+                ProfileData(p.Id, paramData);
                 return;
             }
             PresetBank bank = BankOf(p);
@@ -356,6 +486,8 @@ namespace CTSoundCore
             if (AParam.Value == AValue)
                 return;
             AParam.Value = AValue;
+            if (profiles.Count > 0 && profiles[activeProfile].AutoSave && profiles[activeProfile].Saved.ContainsKey(AParam))
+                profiles[activeProfile].Saved[AParam] = AValue;
             Notify(_etEventMask.EvtValueChanged, AParam.Feature, (uint)AParam.Id);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
+using Microsoft.Win32;
 
 namespace Meltazo
 {
@@ -48,6 +49,47 @@ namespace Meltazo
         public static bool AddMeltazoMORBCard()
         {
             return GetMeltazoIniSwitch("AddMORBCard");
+        }
+
+        /// <summary>The app's key under HKEY_CURRENT_USER, or a subkey of it.</summary>
+        private static string GetCurrentUserRegistryPath(string ASubKey)
+        {
+            string Path = "Software\\ExampleVendor\\" + App.AppID;
+            return (ASubKey == "") ? Path : Path + "\\" + ASubKey;
+        }
+
+        /// <summary>A value of the app's user settings in the registry, or the default.</summary>
+        public static string GetCurrentUserRegistryKey(string ASubKey, string AName, string ADefault)
+        {
+            try
+            {
+                using (RegistryKey Key = Registry.CurrentUser.OpenSubKey(GetCurrentUserRegistryPath(ASubKey)))
+                {
+                    if (Key != null)
+                        return Key.GetValue(AName, ADefault) as string ?? ADefault;
+                }
+            }
+            catch { }
+
+            return ADefault;
+        }
+
+        public static void SetCurrentUserRegistryKey(string ASubKey, string AName, string AValue)
+        {
+            try
+            {
+                using (RegistryKey Key = Registry.CurrentUser.CreateSubKey(GetCurrentUserRegistryPath(ASubKey)))
+                {
+                    Key.SetValue(AName, AValue);
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>The name shown for settings that match no saved preset or profile.</summary>
+        public static string GetCustomPresentName()
+        {
+            return "Custom";
         }
 
         public static string GetResourceString(string AKey)

@@ -67,6 +67,19 @@ namespace Meltazo
             return Path.GetFileNameWithoutExtension(Environment.ProcessPath);
         }
 
+        /// <summary>A new file name in the folder: a GUID that no file there has yet, with the extension.</summary>
+        public static string GetSaveGuidFullName(string AFolder, string AExtension)
+        {
+            string FullPath;
+            do
+            {
+                FullPath = Path.Combine(AFolder, Guid.NewGuid().ToString("N") + AExtension);
+            }
+            while (File.Exists(FullPath));
+
+            return FullPath;
+        }
+
         /// <summary>A value from an ini file: the key in its [section], or the default.</summary>
         public static string GetIniFileString(string AFileName, string ASection, string AKey, string ADefault)
         {

@@ -13,8 +13,8 @@ namespace Meltazo.Tests
         [Fact]
         public void ShippedProductFileNamesTheOmni()
         {
-            // LoadProductInfo reads this key of <exe>.dat; it also writes App.AppID, and App derives
-            // from WPF's Application, which the plain runtime cannot load, so the read is checked here.
+            // LoadProductInfo reads this key of <exe>.dat, and the test host is not Meltazo.exe, so the
+            // read is checked here.
             string productFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meltazo.dat");
             Assert.Equal(U2GUID, Util.GetIniFileString(productFile, "Settings", "6B18CF79-E415-44AF-A908-3641FB1A314E", ""));
             Assert.Equal("", Util.GetIniFileString(productFile, "General", "6B18CF79-E415-44AF-A908-3641FB1A314E", ""));

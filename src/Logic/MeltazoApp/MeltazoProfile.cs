@@ -1,4 +1,5 @@
 using System;
+using CTSoundCore;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,8 +67,7 @@ namespace Meltazo
              // If it has no path, and should be save in avatar folder
                 if(System.IO.Path.GetDirectoryName(ANewAvatar)=="")
                 {
-                    AvatarDialog.CheckAndCreateAvatarFolder();
-                    ANewAvatar = AvatarDialog.UserAvatarFolder + ANewAvatar;
+                    ANewAvatar = GetUserAvatarFullName(ANewAvatar);
                 }
 
                 if(File.Exists(ANewAvatar))
@@ -80,6 +80,18 @@ namespace Meltazo
 
             if(CurrentHardwareID != "")
                MeltazoUtil.SetCurrentUserRegistryKey(GetRegistryProfileKey(), "Avatar", _Avatar);
+        }
+
+        // The WPF parts (AvatarDialog, MessageBox) are called from these two, so that the profile logic runs without WPF
+        private static string GetUserAvatarFullName(string AAvatar)
+        {
+            AvatarDialog.CheckAndCreateAvatarFolder();
+            return AvatarDialog.UserAvatarFolder + AAvatar;
+        }
+
+        private static bool ShowProfileMessage(string AText, bool AYesNo)
+        {
+            return MessageBox.Show(AText, App.AppTitle, AYesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK) == MessageBoxResult.Yes;
         }
 
         private Hashtable MalXMLList    = new Hashtable();
@@ -479,7 +491,7 @@ namespace Meltazo
                     return true;
 
                 if(APromptError)
-                    MessageBox.Show(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted"), App.AppTitle);
+                    ShowProfileMessage(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted"), false);
                 else 
                     Util.PrintDebug(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted") + ": " + AFilename);
             }
@@ -735,7 +747,7 @@ namespace Meltazo
 
             if(OldIndex >= 0)
             {
-                if(MessageBox.Show(MeltazoUtil.GetResourceString("resStrConfirmOverwriteProfile"), App.AppTitle, MessageBoxButton.YesNo)==MessageBoxResult.Yes)
+                if(ShowProfileMessage(MeltazoUtil.GetResourceString("resStrConfirmOverwriteProfile"), true))
                 {
                     DeleteProfileIndex(OldIndex+1);
                     return true;
@@ -922,7 +934,7 @@ namespace Meltazo
                     reader.Close();
 
                     if(APromptError)
-                        MessageBox.Show(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted"), App.AppTitle);
+                        ShowProfileMessage(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted"), false);
                     else 
                         Util.PrintDebug(MeltazoUtil.GetResourceString("resStrErrProfileCorrupted") + ": " + AFilename);
 
@@ -935,7 +947,7 @@ namespace Meltazo
                         ||((APromptError)&&(AHashList.Contains(strXMLVersion))&&(!CheckVersionCompatiblity((string)(AHashList[strXMLVersion])))))
                     {
                         if(APromptError)
-                            MessageBox.Show(MeltazoUtil.GetResourceString("resStrErrProfileIncompatible"), App.AppTitle);
+                            ShowProfileMessage(MeltazoUtil.GetResourceString("resStrErrProfileIncompatible"), false);
                         else 
                             Util.PrintDebug(MeltazoUtil.GetResourceString("resStrErrProfileIncompatible") + ": " + AFilename);
 
