@@ -16,6 +16,7 @@ namespace Meltazo
         public const string MalThemeGamma = "Gamma";
 
         private static bool bInternalTest = false;
+        private static MeltazoControl MalCtrl = null;
 
         /// <summary>The app's own settings file beside the exe.</summary>
         private static string GetMeltazoIniFile()
@@ -92,6 +93,58 @@ namespace Meltazo
             return "Custom";
         }
 
+        /// <summary>The device control whose features decide the pages shown.</summary>
+        public static void SetMeltazoControl(MeltazoControl AMalCtrl)
+        {
+            MalCtrl = AMalCtrl;
+        }
+
+        /// <summary>True when the product and the bound device have the page: a feature page needs a
+        /// control of its group (MeltazoControlID / 100) on the device.</summary>
+        public static bool HasFeaturesPage(MeltazoFeaturesID AID)
+        {
+            switch (AID)
+            {
+                case MeltazoFeaturesID.THXTruStudioPro: return HasMeltazoGroup(MeltazoGroupID.THXTruStudioPro);
+                case MeltazoFeaturesID.MicLineIn: return HasMeltazoGroup(MeltazoGroupID.MicrophoneLineIn);
+                case MeltazoFeaturesID.ScoutMode: return HasMeltazoGroup(MeltazoGroupID.ScoutMode);
+                case MeltazoFeaturesID.SpeakerHeadphone: return HasMeltazoGroup(MeltazoGroupID.SpeakerHeadphone);
+                case MeltazoFeaturesID.Cinematic: return HasMeltazoGroup(MeltazoGroupID.Cinematic);
+                case MeltazoFeaturesID.Equalizer: return HasMeltazoGroup(MeltazoGroupID.Equalizer);
+                case MeltazoFeaturesID.Karaoke: return HasMeltazoGroup(MeltazoGroupID.Karaoke);
+                case MeltazoFeaturesID.JackSetup: return HasMeltazoGroup(MeltazoGroupID.JackSetup);
+                case MeltazoFeaturesID.EAXReverb: return HasMeltazoGroup(MeltazoGroupID.EAXReverb);
+                case MeltazoFeaturesID.AdvanceFeatures: return HasMeltazoGroup(MeltazoGroupID.Advance);
+                case MeltazoFeaturesID.SBXEqualizer: return HasMeltazoGroup(MeltazoGroupID.THXTruStudioPro) || HasMeltazoGroup(MeltazoGroupID.Equalizer);
+                case MeltazoFeaturesID.Mixer: return ProductInfo.SupportMixerPage();
+                case MeltazoFeaturesID.SBGamingPage: return ProductInfo.SupportSBGamingPage();
+                case MeltazoFeaturesID.THXDemoPage:
+                case MeltazoFeaturesID.CrystalVoiceDemoPage: return ProductInfo.GetMeltazoProductID() == MeltazoProductID.Apollo8;
+                case MeltazoFeaturesID.HWSpkProfile: return HasProfiles(MalCtrl?.GetCurrentPlaybackSoundcoreObject());
+                case MeltazoFeaturesID.HWMicProfile: return HasProfiles(MalCtrl?.GetCurrentRecordingSoundcoreObject());
+                case MeltazoFeaturesID.ProductPage: return ProductInfo.IsUIGeneration2();
+                case MeltazoFeaturesID.Profile: return !ProductInfo.IsUIGeneration2();
+                default: return false;
+            }
+        }
+
+        private static bool HasMeltazoGroup(MeltazoGroupID AGroupID)
+        {
+            if (MalCtrl == null)
+                return IsInternalTest();
+            foreach (MeltazoControlID ID in Enum.GetValues(typeof(MeltazoControlID)))
+            {
+                if ((int)ID / 100 == (int)AGroupID && MalCtrl.HasMeltazoControlID(ID))
+                    return true;
+            }
+            return false;
+        }
+
+        private static bool HasProfiles(SoundCoreObject AScObject)
+        {
+            return (AScObject != null) ? AScObject.HasMeltazoControlID(MeltazoControlID.ProfileNum) : IsInternalTest();
+        }
+
         public static string GetResourceString(string AKey)
         {
             return Application.Current.TryFindResource(AKey) as string ?? "";
@@ -100,6 +153,33 @@ namespace Meltazo
         public static ImageSource GetResourceImageBrush(string AKey)
         {
             return Application.Current.TryFindResource(AKey) as ImageSource;
+        }
+
+        public static double GetResourceDouble(string AKey)
+        {
+            return Application.Current.TryFindResource(AKey) as double? ?? 0;
+        }
+
+        public static Style GetResourceStyle(string AKey)
+        {
+            return Application.Current.TryFindResource(AKey) as Style;
+        }
+
+        /// <summary>The text colours of the preset combo boxes, from the theme: a custom preset is told
+        /// from a standard one by its colour.</summary>
+        public static Brush GetComboboxTextColor()
+        {
+            return Application.Current.TryFindResource("ComboboxTextColor") as Brush;
+        }
+
+        public static Brush GetCustomPresetTextColor()
+        {
+            return Application.Current.TryFindResource("CustomPresetTextColor") as Brush;
+        }
+
+        public static Brush GetStandardPresetTextColor()
+        {
+            return Application.Current.TryFindResource("StandardPresetTextColor") as Brush;
         }
     }
 }
