@@ -119,6 +119,23 @@ namespace Meltazo
             }
         }
 
+        /// <summary>The endpoints of an adapter in the given state, Windows' default playback endpoint first.</summary>
+        public static void GetAdapterEndpointList(string AAdapterName, MeltazoLegacy.CTAUDENDPOINTSTATE AState, List<MeltazoLegacy.CTAUDENDPOINT> AList)
+        {
+            AList.Clear();
+            foreach (MeltazoLegacy.Endpoint e in MeltazoLegacy.Endpoints)
+            {
+                if (e.Adapter != AAdapterName || e.State != AState)
+                    continue;
+                MeltazoLegacy.CTAUDENDPOINT endpoint = new MeltazoLegacy.CTAUDENDPOINT();
+                MeltazoLegacy.CSCTGetAudioEndpointInfoEx(e.ID, 0, ref endpoint);
+                if (e.ID == WindowsDefault[MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render])
+                    AList.Insert(0, endpoint);
+                else
+                    AList.Add(endpoint);
+            }
+        }
+
         /// <summary>Makes the endpoint Windows' default of its data flow, and tells the registered callbacks.</summary>
         public static void SetWindowDefaultEndpointID(string AEndpointID)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
@@ -143,6 +144,65 @@ namespace Meltazo
         private static bool HasProfiles(SoundCoreObject AScObject)
         {
             return (AScObject != null) ? AScObject.HasMeltazoControlID(MeltazoControlID.ProfileNum) : IsInternalTest();
+        }
+
+        /// <summary>The adapter's endpoints in the state, Windows' default playback endpoint first; false when there is none.</summary>
+        public static bool GetMeltazoEndpointList(string AAdapterName, List<MeltazoLegacy.CTAUDENDPOINT> AEndpointList, MeltazoLegacy.CTAUDENDPOINTSTATE AState)
+        {
+            MalLgcyLib.GetAdapterEndpointList(AAdapterName, AState, AEndpointList);
+            return AEndpointList.Count > 0;
+        }
+
+        /// <summary>True when the endpoint belongs to the adapter of the bound device.</summary>
+        public static bool CheckIfAssociatedDevice(string AEndpointID)
+        {
+            if (MalCtrl == null || AEndpointID == "")
+                return false;
+            return MalLgcyLib.GetEndpointAdapterName(AEndpointID) == MalLgcyLib.GetEndpointAdapterName(MalCtrl.GetCurrentPlaybackEndpointID());
+        }
+
+        /// <summary>True when the device's control bound to the endpoint has the ID.</summary>
+        public static bool CheckHasMeltazoControlFeature(string AEndpointID, MeltazoControlID AID)
+        {
+            SoundCoreObject ScObject = GetSoundCoreObject(AEndpointID);
+            return (ScObject != null) && ScObject.HasMeltazoControlID(AID);
+        }
+
+        /// <summary>The device's own monitoring of an input (its direct-monitor switch of that input's kind),
+        /// where the device bound to the endpoint has one: true, with its ID.</summary>
+        public static bool CheckIfSoundcoreProprietryInputMonitoringSupported(string AEndpointID, ref MeltazoControlID AID)
+        {
+            MeltazoLegacy.CTAUDENDPOINT Endpoint = new MeltazoLegacy.CTAUDENDPOINT();
+            if (MeltazoLegacy.CSCTGetAudioEndpointInfoEx(AEndpointID, 0, ref Endpoint) != MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                return false;
+
+            bool IsMic = Endpoint.typeAudEndpoint == MeltazoLegacy.CTAUDENDPOINTTYPE.CTAUDENDPOINTTYPE_Microphone ||
+                         Endpoint.typeAudEndpoint == MeltazoLegacy.CTAUDENDPOINTTYPE.CTAUDENDPOINTTYPE_MicrophoneArray ||
+                         Endpoint.typeAudEndpoint == MeltazoLegacy.CTAUDENDPOINTTYPE.CTAUDENDPOINTTYPE_Headset_Microphone;
+            MeltazoControlID[] Monitors = IsMic ?
+                new MeltazoControlID[] { MeltazoControlID.MixerDirectMonitorMic1Enable, MeltazoControlID.MixerDirectMonitorMic2Enable, MeltazoControlID.MixerDirectMonitorFPMic1Enable } :
+                new MeltazoControlID[] { MeltazoControlID.MixerDirectMonitorLineIn1Enable, MeltazoControlID.MixerDirectMonitorLineIn2Enable, MeltazoControlID.MixerDirectMonitorFPAux1Enable };
+            foreach (MeltazoControlID ID in Monitors)
+            {
+                if (CheckHasMeltazoControlFeature(AEndpointID, ID))
+                {
+                    AID = ID;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static SoundCoreObject GetSoundCoreObject(string AEndpointID)
+        {
+            if (MalCtrl == null)
+                return null;
+            foreach (SoundCoreObject ScObject in new SoundCoreObject[] { MalCtrl.GetCurrentPlaybackSoundcoreObject(), MalCtrl.GetCurrentRecordingSoundcoreObject() })
+            {
+                if (ScObject != null && ScObject.GetEndpointID == AEndpointID)
+                    return ScObject;
+            }
+            return null;
         }
 
         public static string GetResourceString(string AKey)

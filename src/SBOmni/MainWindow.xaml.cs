@@ -777,8 +777,8 @@ namespace Meltazo
                 UInt32 Status;
                 if (MeltazoCtrl.GetParamInt(MeltazoControlID.BatteryStatus, out Status))
                 {
-                    ctrlBattery.BatteryIsLow = (Status & (UInt32)MeltazoBatteryStatus.BATTERY_IS_LOW) == (UInt32)MeltazoBatteryStatus.BATTERY_IS_LOW;
-                    ctrlBattery.BatteryIsCharging = (Status & (UInt32)MeltazoBatteryStatus.BATTERY_IS_CHARGING) == (UInt32)MeltazoBatteryStatus.BATTERY_IS_CHARGING;
+                    ctrlBattery.BatteryIsLow = (Status & (UInt32)ctBatteryStatus.BatteryStatus_LowBatt) == (UInt32)ctBatteryStatus.BatteryStatus_LowBatt;
+                    ctrlBattery.BatteryIsCharging = (Status & (UInt32)ctBatteryStatus.BatteryStatus_Charging) == (UInt32)ctBatteryStatus.BatteryStatus_Charging;
                 }
                 else
                 {
