@@ -185,6 +185,7 @@ namespace Meltazo
         eMultiplexInputs_MicIn = 4,
         eMultiplexInputs_LineIn = 5,
         eMultiplexInputs_Aux = 6,
+        eMultiplexInputs_Internal_WaveOut = 7,
     }
 
     public enum etMultiplexOutputs

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Win32;
 
@@ -203,6 +204,60 @@ namespace Meltazo
                     return ScObject;
             }
             return null;
+        }
+
+        /// <summary>The range, step and default of the device's param on the slider; a param the device
+        /// lacks hides the slider (and its value label).</summary>
+        public static void InitializeSlider(MeltazoControlID AID, CTSlider ASlider)
+        {
+            InitializeSlider(AID, ASlider, null);
+        }
+
+        public static void InitializeSlider(MeltazoControlID AID, CTSlider ASlider, Label AValueLabel)
+        {
+            double Default, Min, Max, Step;
+            bool Has = GetParamInfoRange(AID, out Default, out Min, out Max, out Step);
+            ASlider.Visibility = Has ? Visibility.Visible : Visibility.Collapsed;
+            if (AValueLabel != null) AValueLabel.Visibility = ASlider.Visibility;
+            if (!Has) return;
+
+            ASlider.MinValue = Min;
+            ASlider.MaxValue = Max;
+            ASlider.DefaultValue = Default;
+        }
+
+        public static void InitializeSlider(MeltazoControlID AID, Slider ASlider)
+        {
+            double Default, Min, Max, Step;
+            bool Has = GetParamInfoRange(AID, out Default, out Min, out Max, out Step);
+            ASlider.Visibility = Has ? Visibility.Visible : Visibility.Collapsed;
+            if (!Has) return;
+
+            ASlider.Minimum = Min;
+            ASlider.Maximum = Max;
+            if (Step > 0) ASlider.SmallChange = Step;
+        }
+
+        private static bool GetParamInfoRange(MeltazoControlID AID, out double ADefault, out double AMin, out double AMax, out double AStep)
+        {
+            uint Attribute;
+            ADefault = AMin = AMax = AStep = 0;
+            return (MalCtrl != null) && MalCtrl.GetParamInfoRange(AID, out ADefault, out AMin, out AMax, out AStep, out Attribute);
+        }
+
+        /// <summary>The name of an input that the device can retask (etMultiplexInputs), or "" for one without a name.</summary>
+        public static string GetMultiplexInputsName(uint AInputID)
+        {
+            switch ((etMultiplexInputs)AInputID)
+            {
+                case etMultiplexInputs.eMultiplexInputs_BackPanel_Mic1: return GetResourceString("resStrRearMic");
+                case etMultiplexInputs.eMultiplexInputs_FrontPanel_Aux: return GetResourceString("resStrFrontAuxiliary");
+                case etMultiplexInputs.eMultiplexInputs_FrontPanel_Microphone: return GetResourceString("resStrFrontMic");
+                case etMultiplexInputs.eMultiplexInputs_BackPanel_LineIn1: return GetResourceString("resStrRearLineIn");
+                case etMultiplexInputs.eMultiplexInputs_MicIn: return GetResourceString("resStrMic");
+                case etMultiplexInputs.eMultiplexInputs_LineIn: return GetResourceString("resStrLineIn");
+                default: return "";
+            }
         }
 
         public static string GetResourceString(string AKey)

@@ -11,6 +11,7 @@ namespace Meltazo
 		public MicEQDialog()
 		{
 			InitializeComponent();
+			InitializeMicEqualizer();
 		}
 
 		public void UpdateFeature(MeltazoControlID AID)

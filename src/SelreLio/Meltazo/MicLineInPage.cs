@@ -1515,6 +1515,9 @@ namespace Meltazo
 
 		private void btnMicEqAdv_Click(object sender, RoutedEventArgs e)
 		{
+			MicEQDialog MicEQDlg = new MicEQDialog();
+			MicEQDlg.Owner = Application.Current.MainWindow;
+			MicEQDlg.ShowDialog();
 		}
 
 		private void btnMicPower_Click(object sender, RoutedEventArgs e)
