@@ -191,7 +191,9 @@ namespace Meltazo
     public enum etMultiplexOutputs
     {
         eMultiplexOutput_FrontPanel_Headphone = 0,
-        eMultiplexOutput_BackPanel_CenterLFE = 1
+        eMultiplexOutput_BackPanel_CenterLFE = 1,
+        eMultiplexOutHeadphone = eMultiplexOutput_FrontPanel_Headphone,
+        eMultiplexOutSpeaker = eMultiplexOutput_BackPanel_CenterLFE
     }
 
     public enum etModuleCommandPlay

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Diagnostics;
 using System.Windows.Media;
 using Microsoft.Win32;
 
@@ -257,6 +259,61 @@ namespace Meltazo
                 case etMultiplexInputs.eMultiplexInputs_MicIn: return GetResourceString("resStrMic");
                 case etMultiplexInputs.eMultiplexInputs_LineIn: return GetResourceString("resStrLineIn");
                 default: return "";
+            }
+        }
+
+        /// <summary>Shows the control only when the device has the ID.</summary>
+        public static void ValidateControl(MeltazoControlID AID, UIElement AControl)
+        {
+            bool Has = (MalCtrl != null) ? MalCtrl.HasMeltazoControlID(AID) : IsInternalTest();
+            AControl.Visibility = Has ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        public static void InitializeCheckbox(MeltazoControlID AID, CheckBox ACheckBox)
+        {
+            ValidateControl(AID, ACheckBox);
+            UpdateCheckboxValue(AID, ACheckBox);
+        }
+
+        /// <summary>The device's on/off value on the check box.</summary>
+        public static void UpdateCheckboxValue(MeltazoControlID AID, CheckBox ACheckBox)
+        {
+            UpdateToggleButtonValue(AID, ACheckBox);
+        }
+
+        public static void UpdateToggleButtonValue(MeltazoControlID AID, ToggleButton AButton)
+        {
+            bool Value;
+            if (MalCtrl != null && MalCtrl.GetParamBool(AID, out Value))
+                AButton.IsChecked = Value;
+        }
+
+        /// <summary>The name of a speaker configuration (a speaker mask; headphones have the top bit), or "".</summary>
+        public static string GetSpeakerConfigStr(uint ASpeakerMask)
+        {
+            if ((ASpeakerMask & 0x80000000) != 0)
+                return GetResourceString("resStrHeadphones");
+
+            switch (ASpeakerMask & 0xFFF)
+            {
+                case 0x003: return GetResourceString("resStrStereo");
+                case 0x033: return GetResourceString("resStrQuadraphonic");
+                case 0x03F: return GetResourceString("resStr51Surround");
+                case 0x63F: return GetResourceString("resStr71Surround");
+                default: return "";
+            }
+        }
+
+        /// <summary>Opens a file, a program or a web address.</summary>
+        public static void ProcessStart(string AFileName)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(AFileName) { UseShellExecute = true });
+            }
+            catch (Exception ex)
+            {
+                Util.PrintDebug("Fail to start " + AFileName + ": " + ex.Message);
             }
         }
 

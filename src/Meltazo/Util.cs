@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using Microsoft.Win32;
 
 namespace Meltazo
 {
@@ -78,6 +79,28 @@ namespace Meltazo
             while (File.Exists(FullPath));
 
             return FullPath;
+        }
+
+        /// <summary>A string value under HKEY_LOCAL_MACHINE, or "".</summary>
+        public static string GetHKLMRegistryKey(string APath, string AName)
+        {
+            try
+            {
+                using (RegistryKey Key = Registry.LocalMachine.OpenSubKey(APath))
+                {
+                    if (Key != null)
+                        return Key.GetValue(AName, "") as string ?? "";
+                }
+            }
+            catch { }
+
+            return "";
+        }
+
+        /// <summary>The full path of an installed program, from its App Paths entry, or "".</summary>
+        public static string GetHKLMRegistryAppPathsKey(string AExeName)
+        {
+            return GetHKLMRegistryKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\" + AExeName, "");
         }
 
         /// <summary>A value from an ini file: the key in its [section], or the default.</summary>

@@ -35,6 +35,7 @@ namespace Meltazo
     {
         eEnumHeadphoneLoadSelect_300Ohms = 0,
         eEnumHeadphoneLoadSelect_600Ohms = 1,
+        eEnumHeadphoneLoadSelect_32Ohms = 2,
     }
 
     public enum ctBatteryStatus : int

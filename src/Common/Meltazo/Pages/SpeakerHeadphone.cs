@@ -44,6 +44,7 @@ namespace Meltazo {
 			InitializeSpeakerCalibrator();
 
             HandleActivePlaybackEndpoint = new ActivePlaybackEndpointChangedNotify(OnActivePlaybackEndpoint);
+            SpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
         }
 
         public override void ResetPage(bool AUpdateNow) {

@@ -1,5 +1,6 @@
+// The types of the maker's media-session library (CTMF), moved here from src/Source so that its
+// stand-in, CTMFSessControl.cs, can use them.
 using System;
-using System.Windows;
 
 namespace Meltazo
 {
