@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
+using Meltazo;
 
 namespace CTSoundCore
 {
@@ -134,6 +135,11 @@ namespace CTSoundCore
             List(_etFeature.ftrMeltazoDeviceControl, 14, "Outputs", UInts(0, 1));
             DWord(_etFeature.ftrMeltazoDeviceControl, 16, "Headphone Gain", 0, 2, 0);
             Bool(_etFeature.ftrMeltazoDeviceControl, 17, "Retain Headphone Gain", false);
+            // The card's voice input sources (etVIPInputSource 1 and 2, on its capture endpoint),
+            // listed on the playback endpoint; the capture endpoint selects one
+            Add(_etFeature.ftrProcessingControl, 6, "Voice Input Sources", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            DWord(_etFeature.ftrDirectMonitorControl, 0, "Line-in Direct Monitor", 0, 1, 0);
+            DWord(_etFeature.ftrDirectMonitorControl, 1, "Mic Direct Monitor", 0, 1, 0);
             ProfileEffects(0x96, _etFeature.ftrCMSS3D, 0, 1, _etFeature.ftrDialogPlus, 2, 3, _etFeature.ftrSmartVolume, 4, 5, 6,
                            _etFeature.ftrCrystalizer, 7, 8, _etFeature.ftrGraphicEQ, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20,
                            _etFeature.ftrBassManagement, 21, 22, _etFeature.ftrXBass, 24, 25, 23);
@@ -153,6 +159,7 @@ namespace CTSoundCore
             Bool(_etFeature.ftrVIP_AEC, 0, "Acoustic Echo Cancellation", false);
             Bool(_etFeature.ftrVIP_MicArray, 0, "Voice Focus", false);
             Float(_etFeature.ftrVIP_MicArray, 2, "Voice Focus Angle", 0, 1, 0.01f, 0.5f);
+            DWord(_etFeature.ftrProcessingControl, 4, "Voice Input Source", 1, 2, 1);
             ProfileEffects(0x95, _etFeature.ftrVIP_AEC, 0, _etFeature.ftrVIP_NoiseReduction, 4, _etFeature.ftrVIP_MicArray, 6, 8,
                            _etFeature.ftrVIP_VoiceFX, 10, _etFeature.ftrVIP_MicSmartVolume, 44, 45);
             HWProfile(0x41, 0, true, _etFeature.ftrVIP_NoiseReduction, 0, 1);
@@ -211,6 +218,23 @@ namespace CTSoundCore
         {
             Add(AFeature, AId, AName, _etParamType.ptyDWord, 0, 0, 0, 0, true);
             lists[(AFeature, AId)] = AItems;
+        }
+
+        /// <summary>Writes voice input source AIndex as stVIPInputSourceInfo (index, source, name[32],
+        /// device id[260]), with the characters in the size that the caller's buffer has room for.</summary>
+        private void WriteVIPSource(_PARAM_DATA AData)
+        {
+            int index = Marshal.ReadInt32(AData.paramData);
+            if (index < 0 || index > 1)
+                throw new COMException("No more items", E_FAIL);
+            string capture = MeltazoLegacy.Endpoints.Find(e => e.Adapter == MeltazoLegacy.Find(endpointId)?.Adapter && IsCaptureEndpoint(e.ID))?.ID ?? "";
+            int charSize = ((int)AData.paramSize - 8) / (32 + 260);
+            Encoding encoding = charSize == 1 ? Encoding.ASCII : Encoding.Unicode;
+            byte[] item = new byte[AData.paramSize - 4];
+            BitConverter.GetBytes(index + 1).CopyTo(item, 0);
+            encoding.GetBytes("Mic " + (index + 1)).CopyTo(item, 4);
+            encoding.GetBytes(capture).CopyTo(item, 4 + 32 * charSize);
+            Marshal.Copy(item, 0, AData.paramData + 4, item.Length);
         }
 
         private static List<byte[]> UInts(params uint[] AValues)
@@ -403,6 +427,11 @@ namespace CTSoundCore
             if (p.Feature == _etFeature.ftrEffectsProfile)
             {
                 ProfileData(p.Id, paramData);
+                return;
+            }
+            if (p.Feature == _etFeature.ftrProcessingControl)
+            {
+                WriteVIPSource(paramData);
                 return;
             }
             PresetBank bank = BankOf(p);

@@ -19,6 +19,9 @@ namespace Meltazo
         public const string MalThemeRed = "Red";
         public const string MalThemeGamma = "Gamma";
 
+        /// <summary>The characters that a profile or preset name may not hold.</summary>
+        public const string InvalidNameChars = "\\/:*?\"<>|";
+
         private static bool bInternalTest = false;
         private static MeltazoControl MalCtrl = null;
 
@@ -164,11 +167,14 @@ namespace Meltazo
             return MalLgcyLib.GetEndpointAdapterName(AEndpointID) == MalLgcyLib.GetEndpointAdapterName(MalCtrl.GetCurrentPlaybackEndpointID());
         }
 
-        /// <summary>True when the device's control bound to the endpoint has the ID.</summary>
+        /// <summary>True when the endpoint is one of the bound device's and the device has the ID.</summary>
         public static bool CheckHasMeltazoControlFeature(string AEndpointID, MeltazoControlID AID)
         {
-            SoundCoreObject ScObject = GetSoundCoreObject(AEndpointID);
-            return (ScObject != null) && ScObject.HasMeltazoControlID(AID);
+            if (MalCtrl == null || AEndpointID == "")
+                return false;
+            if (AEndpointID != MalCtrl.GetCurrentPlaybackEndpointID() && AEndpointID != MalCtrl.GetCurrentRecordingEndpointID())
+                return false;
+            return MalCtrl.HasMeltazoControlID(AID);
         }
 
         /// <summary>The device's own monitoring of an input (its direct-monitor switch of that input's kind),
@@ -194,18 +200,6 @@ namespace Meltazo
                 }
             }
             return false;
-        }
-
-        private static SoundCoreObject GetSoundCoreObject(string AEndpointID)
-        {
-            if (MalCtrl == null)
-                return null;
-            foreach (SoundCoreObject ScObject in new SoundCoreObject[] { MalCtrl.GetCurrentPlaybackSoundcoreObject(), MalCtrl.GetCurrentRecordingSoundcoreObject() })
-            {
-                if (ScObject != null && ScObject.GetEndpointID == AEndpointID)
-                    return ScObject;
-            }
-            return null;
         }
 
         /// <summary>The range, step and default of the device's param on the slider; a param the device
@@ -315,6 +309,57 @@ namespace Meltazo
             {
                 Util.PrintDebug("Fail to start " + AFileName + ": " + ex.Message);
             }
+        }
+
+        /// <summary>Shows a feature that the device has without params (display only).</summary>
+        public static void ValidateDisplayOnlyControl(CTSoundCore._etFeature AFeatureID, UIElement AControl)
+        {
+            bool Has = (MalCtrl != null) ? MalCtrl.HasFeatureID(AFeatureID) && MalCtrl.ValidateDisplayOnlyFeature(AFeatureID) : IsInternalTest();
+            AControl.Visibility = Has ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        /// <summary>The attribute of the device's param; false when the device lacks it.</summary>
+        public static bool CheckControlAttribute(MeltazoControlID AID, ref uint AAttribute)
+        {
+            return (MalCtrl != null) && MalCtrl.ValidateParamInfo(AID, ref AAttribute);
+        }
+
+        /// <summary>The name of a standard VoiceFX preset of the device, or "" for one without a name.</summary>
+        public static string GetVoiceFXFactoryPresetName(int APresetID)
+        {
+            switch (APresetID)
+            {
+                case 1: return GetResourceString("resStrVoiceFXNeutral");
+                case 2: return GetResourceString("resStrVoiceFXRobot");
+                case 3: return GetResourceString("resStrVoiceFXFemale");
+                default: return "";
+            }
+        }
+
+        /// <summary>The order of a preset list: the standard presets by id, then the custom ones by name.</summary>
+        public static int PresetComboBoxComparisonFunction(ComboBoxItem AItem1, ComboBoxItem AItem2)
+        {
+            bool Standard1 = AItem1.Foreground == GetStandardPresetTextColor();
+            bool Standard2 = AItem2.Foreground == GetStandardPresetTextColor();
+            if (Standard1 != Standard2)
+                return Standard1 ? -1 : 1;
+            if (Standard1)
+                return ((int)AItem1.Tag).CompareTo((int)AItem2.Tag);
+            return string.Compare(AItem1.Content as string, AItem2.Content as string, StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        /// <summary>Asks for the name to save a preset or profile under, in the save dialog placed at
+        /// (ALeft, ATop); AMaxLength 0 leaves the length free. False when the user cancels.</summary>
+        public static bool GetPresetSaveName(double ALeft, double ATop, int AMaxLength, string AInvalidChars, ref string AName)
+        {
+            SavePresetDialog Dialog = new SavePresetDialog(AMaxLength, AInvalidChars);
+            Dialog.Owner = Application.Current.MainWindow;
+            Dialog.Left = ALeft;
+            Dialog.Top = ATop;
+            if (Dialog.ShowDialog() != true)
+                return false;
+            AName = Dialog.PresetName;
+            return true;
         }
 
         public static string GetResourceString(string AKey)

@@ -4,6 +4,9 @@ using System.Reflection;
 using CTSoundCore;
 using Meltazo;
 
+// The app keeps state in statics (the product, MeltazoUtil's device control), so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Meltazo.Tests
 {
     /// <summary>

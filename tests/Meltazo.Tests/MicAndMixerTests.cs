@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using Meltazo;
+using Xunit;
+
+namespace Meltazo.Tests
+{
+    /// <summary>The device paths under MicLineInPage and MixerPage, with the calls the pages make.</summary>
+    public class MicAndMixerTests
+    {
+        private static List<string> PresetNames(MeltazoControl AMalCtrl)
+        {
+            List<stEnumPresetData> presets = new List<stEnumPresetData>();
+            Assert.True(AMalCtrl.GetPresetList(MeltazoControlID.MicVoiceFXEnumPreset, presets));
+            return presets.ConvertAll(p => p.presetInfo.presetType == etPresetType.ePresetType_Standard ? p.presetInfo.presetId.ToString() : Util.ConvertToUnicodeString(p.presetInfo.presetName));
+        }
+
+        [Fact]
+        public void VoiceFXPresetListSelectSaveAndRemove()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+            Assert.Equal(new[] { "1", "2", "3" }, PresetNames(malCtrl));
+
+            // cboxMicVoiceFX_SelectionChanged selects by the item's preset id
+            malCtrl.SetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, 2);
+            Assert.True(malCtrl.GetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, out uint active) && active == 2);
+
+            Assert.True(malCtrl.SavePreset(MeltazoControlID.MicVoiceFXSavePreset, "Deep"));
+            Assert.Equal(new[] { "1", "2", "3", "Deep" }, PresetNames(malCtrl));
+            Assert.True(malCtrl.GetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, out active) && active == 4);
+
+            Assert.False(malCtrl.RemovePreset(MeltazoControlID.MicVoiceFXRemovePreset, 1));
+            Assert.True(malCtrl.RemovePreset(MeltazoControlID.MicVoiceFXRemovePreset, 4));
+            Assert.Equal(new[] { "1", "2", "3" }, PresetNames(malCtrl));
+        }
+
+        [Fact]
+        public void MicSourceSelect()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+
+            // InitializeRecordingDevice lists the voice input sources, each on its endpoint
+            List<stVIPInputSourceInfo> sources = new List<stVIPInputSourceInfo>();
+            Assert.True(malCtrl.GetVIPSourceList(MeltazoControlID.MicEnumVIPSource, sources));
+            Assert.Equal(new[] { etVIPInputSource.eVIPInputSource_LineMic1, etVIPInputSource.eVIPInputSource_LineMic2 }, sources.ConvertAll(s => s.source));
+            Assert.StartsWith(StandInCard.RecordingEndpointID, new string(sources[1].deviceId));
+
+            // cboxMicSelect_SelectionChanged
+            Assert.True(malCtrl.SetParamInt(MeltazoControlID.MicVIPSourceSelect, (uint)sources[1].source));
+            Assert.True(malCtrl.GetParamInt(MeltazoControlID.MicVIPSourceSelect, out uint selected) && selected == 2);
+        }
+
+        [Fact]
+        public void DirectMonitorSwitchOfTheMicrophone()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
+            MeltazoUtil.SetMeltazoControl(malCtrl);
+
+            // The mic test turns the card's own monitoring of the microphone off, and back on after
+            MeltazoControlID monitor = MeltazoControlID.Invalid;
+            Assert.True(MeltazoUtil.CheckIfSoundcoreProprietryInputMonitoringSupported(StandInCard.RecordingEndpointID, ref monitor));
+            Assert.Equal(MeltazoControlID.MixerDirectMonitorMic1Enable, monitor);
+            Assert.True(malCtrl.SetParamInt(monitor, 1));
+            Assert.True(malCtrl.GetParamInt(monitor, out uint on) && on == 1);
+            Assert.True(malCtrl.SetParamInt(monitor, 0));
+            Assert.True(malCtrl.GetParamInt(monitor, out on) && on == 0);
+        }
+    }
+}
