@@ -22,6 +22,14 @@ namespace Meltazo
         /// <summary>The characters that a profile or preset name may not hold.</summary>
         public const string InvalidNameChars = "\\/:*?\"<>|";
 
+        /// <summary>What a speaker configuration plays on, for the Apollo8 "THX light".</summary>
+        public enum SpeakerConfig
+        {
+            SpkConfigBuildInSpk,
+            SpkConfigHp,
+            SpkConfigExternalSpk
+        }
+
         private static bool bInternalTest = false;
         private static MeltazoControl MalCtrl = null;
 
@@ -360,6 +368,36 @@ namespace Meltazo
                 return false;
             AName = Dialog.PresetName;
             return true;
+        }
+
+        /// <summary>True when the device has the ID.</summary>
+        public static bool ValidateFeature(MeltazoControlID AID)
+        {
+            return (MalCtrl != null) ? MalCtrl.HasMeltazoControlID(AID) : IsInternalTest();
+        }
+
+        /// <summary>Shows the mini view's button only when the device has the ID; true when it has.</summary>
+        public static bool ValidateMiniControl(MeltazoControlID AID, ToggleButton AButton)
+        {
+            ValidateControl(AID, AButton);
+            return AButton.Visibility == Visibility.Visible;
+        }
+
+        /// <summary>The device's on/off value of the feature whose button this is; the button is enabled
+        /// only when the device has the feature.</summary>
+        public static bool UpdateFeatureValue(MeltazoControlID AID, Button AButton)
+        {
+            bool Value = false;
+            AButton.IsEnabled = (MalCtrl != null) && MalCtrl.GetParamBool(AID, out Value);
+            return Value;
+        }
+
+        /// <summary>Headphones (the top bit of the speaker mask), the built-in stereo speakers, or external speakers.</summary>
+        public static SpeakerConfig GetSpeakerConfig(uint ASpeakerMask)
+        {
+            if ((ASpeakerMask & 0x80000000) != 0)
+                return SpeakerConfig.SpkConfigHp;
+            return ((ASpeakerMask & 0xFFF) == 0x3) ? SpeakerConfig.SpkConfigBuildInSpk : SpeakerConfig.SpkConfigExternalSpk;
         }
 
         public static string GetResourceString(string AKey)

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 
 using System.Windows;
 using System.Windows.Media.Animation;
-using QC.UI.Desktop.Controls;
 
 namespace Meltazo
 {
@@ -239,7 +238,7 @@ namespace Meltazo
             if (bCrystalValid)
             {
                 malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, (ChkBxTHXLightFeature.IsChecked == true));
-                malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((QC.UI.Desktop.Controls.CTSlider)CTSliderTHXLightFeature).Value);
+                malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((CTSlider)CTSliderTHXLightFeature).Value);
             }
         }
 
@@ -296,7 +295,7 @@ namespace Meltazo
 
         private void CTSliderTHXLightFeature_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((QC.UI.Desktop.Controls.CTSlider)CTSliderTHXLightFeature).Value);
+            malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((CTSlider)CTSliderTHXLightFeature).Value);
             double normalizedVal = GetNormalizedValue(CTSliderTHXLightFeature.Value, CTSliderTHXLightFeature.MinValue, CTSliderTHXLightFeature.MaxValue);
             ApolloEightEffectControl.SetSliderValEffectProperty(ApEffect, normalizedVal);
         }
