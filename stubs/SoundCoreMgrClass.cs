@@ -135,6 +135,39 @@ namespace CTSoundCore
             List(_etFeature.ftrMeltazoDeviceControl, 14, "Outputs", UInts(0, 1));
             DWord(_etFeature.ftrMeltazoDeviceControl, 16, "Headphone Gain", 0, 2, 0);
             Bool(_etFeature.ftrMeltazoDeviceControl, 17, "Retain Headphone Gain", false);
+            // Cinematic: the encoders, and the decoder modes
+            Bool(_etFeature.ftrDDLive, 0, "Dolby Digital Live", false);
+            Bool(_etFeature.ftrDTSInteractive, 0, "DTS Connect", false);
+            Bool(_etFeature.ftrDTSInteractive, 1, "DTS Neo:PC", false);
+            DWord(_etFeature.ftrDTSInteractive, 2, "DTS Neo:PC Mode", 0, 1, 0);
+            Float(_etFeature.ftrDTSInteractive, 3, "DTS Neo:PC Level", 0, 1, 0.01f, 0.5f);
+            DWord(_etFeature.ftrDolbyDigital, 0, "Dynamic Range", 1, 3, 2);
+            DWord(_etFeature.ftrDolbyDigital, 1, "Dolby Pro Logic", 0, 2, 2);
+            DWord(_etFeature.ftrDolbyDigital, 3, "Dolby Digital EX", 0, 1, 0);
+            // Jacks: line-out use, device configuration, and the jacks (headphones, line out,
+            // microphone; bits 16-18 say each exists, bits 0-2 that it is plugged in)
+            DWord(_etFeature.ftrMeltazoDeviceControl, 0, "Line Out", 0, 2, 0);
+            DWord(_etFeature.ftrMeltazoDeviceControl, 9, "Jack Status", 0x70003, 0x70003, 0x70003);
+            Add(_etFeature.ftrMeltazoDeviceControl, 8, "Jack Info", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            DWord(_etFeature.ftrMeltazoDeviceControl, 10, "Device Configuration", 0, 1, 0);
+            List(_etFeature.ftrMeltazoDeviceControl, 11, "Device Configurations", UInts(0, 1));
+            // Advanced
+            DWord(_etFeature.ftrMeltazoDeviceControl, 3, "S/PDIF Out", 0, 1, 0);
+            Bool(_etFeature.ftrMeltazoDeviceControl, 5, "Bit-Matched Playback", false);
+            DWord(_etFeature.ftrUSBPowerOverdrive, 0, "USB Power Overdrive", 0, 1, 0);
+            Bool(_etFeature.ftrBluetoothAutoConnect, 0, "Bluetooth Auto-Connect", false);
+            Bool(_etFeature.ftrLEDControl, 0, "LED", true);
+            Bool(_etFeature.ftrSirenControl, 0, "Siren", false);
+            // The THX profile stored on the device (one slot): count, save, saved?, load, effects held
+            DWord(_etFeature.ftrHWProfileControl, 0, "THX Profiles", 1, 1, 1);
+            DWord(_etFeature.ftrHWProfileControl, 1, "Save THX Profile", 0, 0, 0);
+            Add(_etFeature.ftrHWProfileControl, 2, "THX Profile Saved", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            DWord(_etFeature.ftrHWProfileControl, 3, "Load THX Profile", 0, 0, 0);
+            Add(_etFeature.ftrHWProfileControl, 4, "THX Profile Effects", _etParamType.ptyDWord, 0, 0, 0, 0, true);
+            // EAX
+            Bool(_etFeature.ftrEAXEnvironment, 0, "EAX Effects", false);
+            Float(_etFeature.ftrEAXEnvironment, 1, "EAX Level", 0, 1, 0.01f, 0.5f);
+            Bank(_etFeature.ftrEAX3, "Room", null, "Hall", null, "Cave", null);
             // The card's voice input sources (etVIPInputSource 1 and 2, on its capture endpoint),
             // listed on the playback endpoint; the capture endpoint selects one
             Add(_etFeature.ftrProcessingControl, 6, "Voice Input Sources", _etParamType.ptyDWord, 0, 0, 0, 0, true);
@@ -348,8 +381,65 @@ namespace CTSoundCore
                 throw new COMException("Value out of range", E_INVALIDARG);
             if (p.Feature == _etFeature.ftrEffectsProfile)
                 ProfileCommand(p.Id, (int)value);
+            else if (p.Feature == _etFeature.ftrHWProfileControl)
+                ThxProfileCommand(p.Id);
             else
                 Store(p, value);
+        }
+
+        // The features a stored THX profile holds, with their ExportToDeviceDialog flags
+        private static readonly (_etFeature Feature, int Flag)[] ThxProfileFeatures =
+        {
+            (_etFeature.ftrCMSS3D, 0x1), (_etFeature.ftrDialogPlus, 0x2), (_etFeature.ftrSmartVolume, 0x4), (_etFeature.ftrCrystalizer, 0x8),
+            (_etFeature.ftrGraphicEQ, 0x10), (_etFeature.ftrXBass, 0x20), (_etFeature.ftrBassManagement, 0x40)
+        };
+        private Dictionary<Param, float> thxProfile;
+
+        private int ThxProfileEffects
+        {
+            get
+            {
+                int flags = 0;
+                foreach ((_etFeature Feature, int Flag) f in ThxProfileFeatures)
+                    if (features.Contains(f.Feature)) flags |= f.Flag;
+                return flags;
+            }
+        }
+
+        /// <summary>Save (1) the THX effects into the stored THX profile, or load (3) them from it.</summary>
+        private void ThxProfileCommand(int AParamId)
+        {
+            if (AParamId == 1)
+            {
+                thxProfile = new Dictionary<Param, float>();
+                foreach (Param p in parameters.FindAll(x => !x.Ex && Array.Exists(ThxProfileFeatures, f => f.Feature == x.Feature)))
+                    thxProfile[p] = p.Value;
+            }
+            else if (AParamId == 3 && thxProfile != null)
+            {
+                foreach (KeyValuePair<Param, float> value in thxProfile)
+                    Store(value.Key, value.Value);
+            }
+            else
+                throw new COMException("Read-only param", E_INVALIDARG);
+        }
+
+        /// <summary>Writes stJackInfo of the jack whose bit the buffer starts with: caps, pin config
+        /// (location, device, connection, colour, association, sequence), name, and its extended config.</summary>
+        private void WriteJackInfo(_PARAM_DATA AData)
+        {
+            uint jack = (uint)Marshal.ReadInt32(AData.paramData);
+            int index = Array.IndexOf(new uint[] { 1, 2, 4 }, jack);
+            if (index < 0)
+                throw new COMException("No such jack", E_INVALIDARG);
+            uint[] config = { 0x022140F0, 0x01014010, 0x01A19030 };  // front HP out green, rear line out green, rear mic in pink
+            string[] name = { "Headphones", "Line Out", "Microphone" };
+            int charSize = ((int)AData.paramSize - 16) / 64;
+            Marshal.WriteInt32(AData.paramData, 4, index == 2 ? 2 : 1);
+            Marshal.WriteInt32(AData.paramData, 8, (int)config[index]);
+            byte[] text = (charSize == 1 ? Encoding.ASCII : Encoding.Unicode).GetBytes(name[index]);
+            Marshal.Copy(text, 0, AData.paramData + 12, text.Length);
+            Marshal.WriteInt32(AData.paramData, 12 + 64 * charSize, 0);
         }
 
         /// <summary>Save (2), load (3) or restore (8) a profile.</summary>
@@ -432,6 +522,19 @@ namespace CTSoundCore
             if (p.Feature == _etFeature.ftrProcessingControl)
             {
                 WriteVIPSource(paramData);
+                return;
+            }
+            if (p.Feature == _etFeature.ftrMeltazoDeviceControl && p.Id == 8)
+            {
+                WriteJackInfo(paramData);
+                return;
+            }
+            if (p.Feature == _etFeature.ftrHWProfileControl)
+            {
+                // stProfileEfxParamData: slot index, then whether it is saved (2) or the effects it holds (4)
+                if (Marshal.ReadInt32(paramData.paramData) != 0)
+                    throw new COMException("No such THX profile", E_INVALIDARG);
+                Marshal.WriteInt32(paramData.paramData, 4, thxProfile == null ? 0 : p.Id == 2 ? 1 : ThxProfileEffects);
                 return;
             }
             PresetBank bank = BankOf(p);

@@ -14,14 +14,15 @@ namespace Meltazo.Tests
             ProductInfo.SetApplicationVariables();
             MeltazoUtil.SetMeltazoControl(StandInCard.Bind(out _, out _));
 
-            // The Omni stand-in: SBX effects, speakers, equalizer, CrystalVoice and stored profiles;
-            // no decoder, jacks, EAX or advanced controls.
+            // The stand-in card has every feature group but karaoke; the Omni has no gaming or demo
+            // pages, and is of the first UI generation (no product page).
             foreach (MeltazoFeaturesID page in new[] { MeltazoFeaturesID.THXTruStudioPro, MeltazoFeaturesID.SpeakerHeadphone, MeltazoFeaturesID.Equalizer,
                                                        MeltazoFeaturesID.MicLineIn, MeltazoFeaturesID.ScoutMode, MeltazoFeaturesID.SBXEqualizer,
-                                                       MeltazoFeaturesID.HWSpkProfile, MeltazoFeaturesID.HWMicProfile, MeltazoFeaturesID.Mixer, MeltazoFeaturesID.Profile })
+                                                       MeltazoFeaturesID.Cinematic, MeltazoFeaturesID.JackSetup, MeltazoFeaturesID.EAXReverb,
+                                                       MeltazoFeaturesID.AdvanceFeatures, MeltazoFeaturesID.HWSpkProfile, MeltazoFeaturesID.HWMicProfile,
+                                                       MeltazoFeaturesID.Mixer, MeltazoFeaturesID.Profile })
                 Assert.True(MeltazoUtil.HasFeaturesPage(page), page.ToString());
-            foreach (MeltazoFeaturesID page in new[] { MeltazoFeaturesID.Cinematic, MeltazoFeaturesID.JackSetup, MeltazoFeaturesID.EAXReverb,
-                                                       MeltazoFeaturesID.AdvanceFeatures, MeltazoFeaturesID.Karaoke, MeltazoFeaturesID.SBGamingPage,
+            foreach (MeltazoFeaturesID page in new[] { MeltazoFeaturesID.Karaoke, MeltazoFeaturesID.SBGamingPage,
                                                        MeltazoFeaturesID.THXDemoPage, MeltazoFeaturesID.ProductPage })
                 Assert.False(MeltazoUtil.HasFeaturesPage(page), page.ToString());
         }
