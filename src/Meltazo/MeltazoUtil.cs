@@ -400,6 +400,30 @@ namespace Meltazo
             return ((ASpeakerMask & 0xFFF) == 0x3) ? SpeakerConfig.SpkConfigBuildInSpk : SpeakerConfig.SpkConfigExternalSpk;
         }
 
+        /// <summary>True when the device reports a battery.</summary>
+        public static bool HasBatterySupport()
+        {
+            return ValidateFeature(MeltazoControlID.BatteryInfo);
+        }
+
+        /// <summary>The device's battery range, level and state on the control; false when the device has no battery.</summary>
+        public static bool UpdateBattery(CTBattery ABattery)
+        {
+            stBatteryInfo Info = new stBatteryInfo();
+            if (!HasBatterySupport() || !MalCtrl.GetBatteryInfo(MeltazoControlID.BatteryInfo, ref Info))
+                return false;
+
+            uint Value;
+            ABattery.MaxBatteryLevel = Info.MaxLevel;
+            ABattery.MinBatteryLevel = Info.MinLevel;
+            ABattery.BatteryLevelStepSize = Info.StepSize;
+            ABattery.BatteryLevel = MalCtrl.GetParamInt(MeltazoControlID.BatteryLevel, out Value) ? (int)Value : Info.MinLevel - 1;
+            Value = MalCtrl.GetParamInt(MeltazoControlID.BatteryStatus, out Value) ? Value : 0;
+            ABattery.BatteryIsLow = (Value & (uint)ctBatteryStatus.BatteryStatus_LowBatt) != 0;
+            ABattery.BatteryIsCharging = (Value & (uint)ctBatteryStatus.BatteryStatus_Charging) != 0;
+            return true;
+        }
+
         public static string GetResourceString(string AKey)
         {
             return Application.Current.TryFindResource(AKey) as string ?? "";
