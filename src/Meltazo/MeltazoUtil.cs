@@ -31,6 +31,7 @@ namespace Meltazo
         }
 
         private static bool bInternalTest = false;
+        private static bool bThemeTest = false;
         private static MeltazoControl MalCtrl = null;
 
         /// <summary>The app's own settings file beside the exe.</summary>
@@ -55,6 +56,31 @@ namespace Meltazo
             return bInternalTest;
         }
 
+        /// <summary>Theme test loads Skins\\ThemeCustom.xaml beside the exe; Meltazo.ini [Settings] ThemeTest=1 sets it.</summary>
+        public static void SetThemeTest()
+        {
+            bThemeTest = GetMeltazoIniSwitch("ThemeTest");
+        }
+
+        public static bool IsThemeTest()
+        {
+            return bThemeTest;
+        }
+
+        /// <summary>The theme of the device: Meltazo.ini [Theme] names it by hardware ID, else the product's
+        /// default; "" without a device.</summary>
+        public static string GetTheme(string AHardwareID)
+        {
+            if (AHardwareID == "")
+                return "";
+            return Util.GetIniFileString(GetMeltazoIniFile(), "Theme", AHardwareID, ProductInfo.GetDefaultTheme());
+        }
+
+        public static string GetMenuTextRunAtStartup()
+        {
+            return GetResourceString("resStrRunAtStartup");
+        }
+
         /// <summary>Meltazo.ini [Settings] UIGeneration2=1 gives any product the second UI generation.</summary>
         public static bool SupportUIGeneration2()
         {
@@ -72,6 +98,12 @@ namespace Meltazo
         {
             string Path = "Software\\ExampleVendor\\" + App.AppID;
             return (ASubKey == "") ? Path : Path + "\\" + ASubKey;
+        }
+
+        /// <summary>A value of the app's machine-wide settings (set by its installer), or "".</summary>
+        public static string GetHKLMAppRegistryKey(string AName)
+        {
+            return Util.GetHKLMRegistryKey("SOFTWARE\\ExampleVendor\\" + App.AppID, AName);
         }
 
         /// <summary>A value of the app's user settings in the registry, or the default.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -101,6 +102,34 @@ namespace Meltazo
         public static string GetHKLMRegistryAppPathsKey(string AExeName)
         {
             return GetHKLMRegistryKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\" + AExeName, "");
+        }
+
+        /// <summary>The arguments of a command line: separated by spaces, a quoted one kept whole.</summary>
+        public static string[] ParseCmdlineStr(string ACommandLine)
+        {
+            List<string> Args = new List<string>();
+            StringBuilder Arg = new StringBuilder();
+            bool Quoted = false;
+            foreach (char c in ACommandLine + " ")
+            {
+                if (c == '"')
+                    Quoted = !Quoted;
+                else if (c == ' ' && !Quoted)
+                {
+                    if (Arg.Length > 0) Args.Add(Arg.ToString());
+                    Arg.Clear();
+                }
+                else
+                    Arg.Append(c);
+            }
+            return Args.ToArray();
+        }
+
+        /// <summary>True when the text block cuts its text short (it is wider than the block).</summary>
+        public static bool IsTextTrimming(System.Windows.Controls.TextBlock ATextBlock)
+        {
+            ATextBlock.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+            return ATextBlock.DesiredSize.Width > ATextBlock.ActualWidth;
         }
 
         /// <summary>A value from an ini file: the key in its [section], or the default.</summary>

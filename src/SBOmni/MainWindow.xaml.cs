@@ -348,6 +348,7 @@ namespace Meltazo
             miRunAtStartup.Header = MeltazoUtil.GetMenuTextRunAtStartup();
             miRunAtStartupMini.Header = miRunAtStartup.Header;
             miRunAtStartup.IsChecked = GetRunAtStartup();
+            miRunAtStartupMini.IsChecked = miRunAtStartup.IsChecked;
 
             miOptions.Visibility = Visibility.Collapsed;
             //*** software update ***
@@ -1029,6 +1030,7 @@ namespace Meltazo
             EnableMainButtonFeatures(AEnable);
 
             miRestore.IsEnabled = AEnable;
+            miRestoreMini.IsEnabled = AEnable;
 
             if (ProductInfo.GetMeltazoProductID() == MeltazoProductID.Apollo8)
             {
@@ -2196,6 +2198,7 @@ namespace Meltazo
         {
             SetRunAtStartup(!miRunAtStartup.IsChecked);
             miRunAtStartup.IsChecked = GetRunAtStartup();
+            miRunAtStartupMini.IsChecked = miRunAtStartup.IsChecked;
 
             // close the ComboBox
             CloseCmbBox(sender);

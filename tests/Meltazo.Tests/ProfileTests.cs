@@ -118,6 +118,23 @@ namespace Meltazo.Tests
         }
 
         [Fact]
+        public void RestoreDefaultsAsTheMenuDoes()
+        {
+            // MainWindow.ShowRestoreDefault, once confirmed (HotKeyMgr.UnbindAllHotKey calls HKDetect.dll, which is Windows only)
+            MalCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true);
+            Profiles.SaveAsProfile("Mine");
+
+            Profiles.RestoreDefault();
+            new EncoderManager().StopEncoder(MalCtrl);
+            MalLgcyLib.StopAllOutputEndpointGlobalMonitorAudioInputEndpoint(StandInCard.PlaybackEndpointID, MalLgcyLib.GetEndpointAdapterName(StandInCard.PlaybackEndpointID));
+            Assert.True(MalCtrl.RestoreDefault());
+
+            Assert.Equal("Default", Profiles.GetProfileDisplayName());
+            Assert.Equal(1, Profiles.GetProfileIndex());
+            Assert.True(MalCtrl.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool on) && !on);
+        }
+
+        [Fact]
         public void DeviceChangeMakesTheProfileModified()
         {
             List<MeltazoProfileStatusID> events = new List<MeltazoProfileStatusID>();
