@@ -299,8 +299,7 @@ namespace Meltazo
         /// <summary>Shows the control only when the device has the ID.</summary>
         public static void ValidateControl(MeltazoControlID AID, UIElement AControl)
         {
-            bool Has = (MalCtrl != null) ? MalCtrl.HasMeltazoControlID(AID) : IsInternalTest();
-            AControl.Visibility = Has ? Visibility.Visible : Visibility.Collapsed;
+            AControl.Visibility = ValidateFeature(AID) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public static void InitializeCheckbox(MeltazoControlID AID, CheckBox ACheckBox)
