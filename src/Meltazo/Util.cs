@@ -128,8 +128,11 @@ namespace Meltazo
         /// <summary>True when the text block cuts its text short (it is wider than the block).</summary>
         public static bool IsTextTrimming(System.Windows.Controls.TextBlock ATextBlock)
         {
-            ATextBlock.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
-            return ATextBlock.DesiredSize.Width > ATextBlock.ActualWidth;
+            // The text's full width, measured apart from the block so that its layout is left alone
+            System.Windows.Media.FormattedText Text = new System.Windows.Media.FormattedText(ATextBlock.Text, CultureInfo.CurrentCulture, ATextBlock.FlowDirection,
+                new System.Windows.Media.Typeface(ATextBlock.FontFamily, ATextBlock.FontStyle, ATextBlock.FontWeight, ATextBlock.FontStretch),
+                ATextBlock.FontSize, ATextBlock.Foreground, System.Windows.Media.VisualTreeHelper.GetDpi(ATextBlock).PixelsPerDip);
+            return Text.Width > ATextBlock.ActualWidth;
         }
 
         /// <summary>A value from an ini file: the key in its [section], or the default.</summary>
