@@ -1,24 +1,39 @@
 // Stand-in for MalLgcyLib, the endpoint queries of the maker's audio-endpoint library, over the
 // stand-in card's endpoints held in MeltazoLegacy.cs: the driver CLSID, hardware ID, names and
-// state of an endpoint; the endpoints remembered per application (AppID); Windows' default
-// endpoints; global (software) input monitoring; and the selection dialogs, which here take the
-// card's endpoints without showing a window.
+// state of an endpoint; the endpoints remembered per application (AppID), in a file so that they
+// survive a restart; Windows' default endpoints; global (software) input monitoring; and the
+// selection dialogs, which here take the card's endpoints without showing a window.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace Meltazo
 {
     public static class MalLgcyLib
     {
-        /// <summary>The CLSID of the stand-in card's driver object (CTSoundCore.SoundCoreMgrClass).</summary>
-        private const string SoundCoreMgrCLSID = "{6A3F1B2C-7D4E-4F5A-8B9C-0D1E2F3A4B5C}";
-
         private class Remembered
         {
             public string Playback = "", Recording = "", Adapter = "";
         }
 
-        private static readonly Dictionary<string, Remembered> LastEndpoints = new Dictionary<string, Remembered>();
+        /// <summary>The endpoints remembered per application, kept across restarts in a file under the
+        /// user's local application data: a line an AppID, with its playback, recording and adapter, tab-separated.</summary>
+        private static string LastEndpointsFile =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MalLgcyLib", "LastEndpoints.txt");
+
+        private static Dictionary<string, Remembered> ReadLastEndpoints()
+        {
+            Dictionary<string, Remembered> all = new Dictionary<string, Remembered>();
+            if (File.Exists(LastEndpointsFile))
+                foreach (string line in File.ReadAllLines(LastEndpointsFile))
+                {
+                    string[] fields = line.Split('\t');
+                    if (fields.Length == 4)
+                        all[fields[0]] = new Remembered { Playback = fields[1], Recording = fields[2], Adapter = fields[3] };
+                }
+            return all;
+        }
+
         private static readonly Dictionary<MeltazoLegacy.CTAUDENDPOINTDATAFLOW, string> WindowsDefault = new Dictionary<MeltazoLegacy.CTAUDENDPOINTDATAFLOW, string>
         {
             { MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render, MeltazoLegacy.Endpoints[0].ID },
@@ -28,13 +43,19 @@ namespace Meltazo
 
         internal static void Remember(string AAppID, MeltazoLegacy.Endpoint AEndpoint)
         {
-            if (!LastEndpoints.TryGetValue(AAppID, out Remembered last))
-                LastEndpoints[AAppID] = last = new Remembered();
+            Dictionary<string, Remembered> all = ReadLastEndpoints();
+            if (!all.TryGetValue(AAppID, out Remembered last))
+                all[AAppID] = last = new Remembered();
             if (AEndpoint.Flow == MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render)
                 last.Playback = AEndpoint.ID;
             else
                 last.Recording = AEndpoint.ID;
             last.Adapter = AEndpoint.Adapter;
+            Directory.CreateDirectory(Path.GetDirectoryName(LastEndpointsFile));
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, Remembered> app in all)
+                lines.Add(string.Join("\t", app.Key, app.Value.Playback, app.Value.Recording, app.Value.Adapter));
+            File.WriteAllLines(LastEndpointsFile, lines);
         }
 
         private static string Of(string AEndpointID, Func<MeltazoLegacy.Endpoint, string> AField)
@@ -43,7 +64,8 @@ namespace Meltazo
             return e == null ? "" : AField(e);
         }
 
-        public static string GetMeltazoCLSID(string AEndpointID) => Of(AEndpointID, e => SoundCoreMgrCLSID);
+        /// <summary>The CLSID of the card's driver object: the stand-in card's (CTSoundCore.SoundCoreMgrClass).</summary>
+        public static string GetMeltazoCLSID(string AEndpointID) => Of(AEndpointID, e => typeof(CTSoundCore.SoundCoreMgrClass).GUID.ToString("B").ToUpperInvariant());
         public static string GetHardwareID(string AEndpointID) => Of(AEndpointID, e => e.HardwareID);
         public static string GetEndpointName(string AEndpointID) => Of(AEndpointID, e => e.Name);
         public static string GetEndpointAdapterName(string AEndpointID) => Of(AEndpointID, e => e.Adapter);
@@ -74,7 +96,7 @@ namespace Meltazo
 
         public static bool GetLastEndpointID(string AAppID, ref string APlaybackEndpointID, ref string ARecordingEndpointID, ref string AAdapterName)
         {
-            if (!LastEndpoints.TryGetValue(AAppID, out Remembered last) || last.Playback == "")
+            if (!ReadLastEndpoints().TryGetValue(AAppID, out Remembered last) || last.Playback == "")
                 return false;
             APlaybackEndpointID = last.Playback;
             ARecordingEndpointID = last.Recording;

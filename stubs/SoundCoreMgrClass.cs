@@ -1,11 +1,14 @@
-// Stand-in for the sound card's driver object (SoundCoreMgr, created through COM on Windows).
+// Stand-in for the sound card's driver object (SoundCoreMgr, created through COM on Windows); its
+// [Guid] is the CLSID that MalLgcyLib.GetMeltazoCLSID gives for the card's endpoints, and
+// SoundCoreObject.CreateComObject creates this class for that CLSID.
 // It is the Sound Blaster Omni as the control panel sees it: a playback endpoint with the SBX
 // effects, speaker and equalizer features, and a capture endpoint with the CrystalVoice
 // features. It keeps real state: the contexts, the features and params with their ranges and
 // defaults, values that Set stores and Get returns, enumerated lists, presets that can be
 // selected, saved and deleted, the effects profiles stored on the device (list, info, active
 // profile, detail, avatar, save, load and restore), and a call to the registered callback when
-// a value changes.
+// a value changes. The state belongs to the endpoint: every object bound to it shares it, it is
+// kept across binds, and a change reaches the callback of every object bound to the endpoint.
 // Failures are reported with COMException, as the driver does.
 using System;
 using System.Collections.Generic;
@@ -15,6 +18,7 @@ using Meltazo;
 
 namespace CTSoundCore
 {
+    [Guid("6A3F1B2C-7D4E-4F5A-8B9C-0D1E2F3A4B5C")]
     public class SoundCoreMgrClass : ISoundCore, IEventNotify
     {
         private const int E_FAIL = unchecked((int)0x80004005);
@@ -55,22 +59,46 @@ namespace CTSoundCore
             public List<Preset> Presets = new List<Preset>();
         }
 
+        /// <summary>The card's state on one endpoint: shared by every object bound to it, and kept across binds,
+        /// as a device keeps its settings whoever binds to it.</summary>
+        private class Device
+        {
+            public readonly List<_etFeature> Features = new List<_etFeature>();
+            public readonly List<Param> Parameters = new List<Param>();
+            public readonly Dictionary<(_etFeature, int), List<byte[]>> Lists = new Dictionary<(_etFeature, int), List<byte[]>>();
+            public readonly Dictionary<_etFeature, PresetBank> Banks = new Dictionary<_etFeature, PresetBank>();
+            public readonly List<Profile> Profiles = new List<Profile>();
+            // The effect params a profile holds, as its detail lists them: effect group, effect id, param
+            public readonly List<(byte Group, byte Effect, Param Param)> ProfileEffects = new List<(byte, byte, Param)>();
+            public int ActiveProfile;
+            public _etContext Context = _etContext.ctxTHXTruStudioPCMusicQuattro;
+            public Dictionary<Param, float> ThxProfile;
+            // The objects bound to the endpoint whose callback is registered
+            public readonly List<SoundCoreMgrClass> Listeners = new List<SoundCoreMgrClass>();
+        }
+
+        private static readonly Dictionary<string, Device> Devices = new Dictionary<string, Device>(StringComparer.OrdinalIgnoreCase);
+
         private readonly List<_etContext> contexts = new List<_etContext>
         {
             _etContext.ctxTHXTruStudioPCMusicQuattro, _etContext.ctxTHXTruStudioPCMovieForte, _etContext.ctxTHXTruStudioPCGame
         };
-        private readonly List<_etFeature> features = new List<_etFeature>();
-        private readonly List<Param> parameters = new List<Param>();
-        private readonly Dictionary<(_etFeature, int), List<byte[]>> lists = new Dictionary<(_etFeature, int), List<byte[]>>();
-        private readonly Dictionary<_etFeature, PresetBank> banks = new Dictionary<_etFeature, PresetBank>();
-        private readonly List<Profile> profiles = new List<Profile>();
-        // The effect params a profile holds, as its detail lists them: effect group, effect id, param
-        private readonly List<(byte Group, byte Effect, Param Param)> profileEffects = new List<(byte, byte, Param)>();
-        private int activeProfile;
-        private _etContext context = _etContext.ctxTHXTruStudioPCMusicQuattro;
+        private Device device;
+        private List<_etFeature> features => device.Features;
+        private List<Param> parameters => device.Parameters;
+        private Dictionary<(_etFeature, int), List<byte[]>> lists => device.Lists;
+        private Dictionary<_etFeature, PresetBank> banks => device.Banks;
+        private List<Profile> profiles => device.Profiles;
+        private List<(byte Group, byte Effect, Param Param)> profileEffects => device.ProfileEffects;
+        private int activeProfile { get => device.ActiveProfile; set => device.ActiveProfile = value; }
+        private _etContext context { get => device.Context; set => device.Context = value; }
+        private Dictionary<Param, float> thxProfile { get => device.ThxProfile; set => device.ThxProfile = value; }
         private string endpointId;
         private ICallback callback;
         private uint eventMask;
+
+        /// <summary>Forgets the state of every endpoint, as a card fresh from the factory (for the tests).</summary>
+        public static void ResetDevices() => Devices.Clear();
 
         /// <summary>The endpoint this object is bound to, or null before BindHardware.</summary>
         public string EndpointId => endpointId;
@@ -84,14 +112,11 @@ namespace CTSoundCore
             string id = FromUShorts(hardwareInfo.info.endpointId);
             if (hardwareInfo.infoType != _etHardwareInfoType.hwEndpointId || id.Length == 0)
                 throw new COMException("No such endpoint", E_INVALIDARG);
+            UnregisterEventCallback();
             endpointId = id;
-            features.Clear();
-            parameters.Clear();
-            lists.Clear();
-            banks.Clear();
-            profiles.Clear();
-            profileEffects.Clear();
-            activeProfile = 0;
+            if (Devices.TryGetValue(id, out device))
+                return;
+            Devices[id] = device = new Device();
             if (IsCaptureEndpoint(id))
                 DescribeCapture();
             else
@@ -393,7 +418,6 @@ namespace CTSoundCore
             (_etFeature.ftrCMSS3D, 0x1), (_etFeature.ftrDialogPlus, 0x2), (_etFeature.ftrSmartVolume, 0x4), (_etFeature.ftrCrystalizer, 0x8),
             (_etFeature.ftrGraphicEQ, 0x10), (_etFeature.ftrXBass, 0x20), (_etFeature.ftrBassManagement, 0x40)
         };
-        private Dictionary<Param, float> thxProfile;
 
         private int ThxProfileEffects
         {
@@ -604,13 +628,17 @@ namespace CTSoundCore
 
         public void RegisterEventCallback(uint eventMask, ICallback callback)
         {
+            CheckBound();
             this.eventMask = eventMask;
             this.callback = callback;
+            if (!device.Listeners.Contains(this))
+                device.Listeners.Add(this);
         }
 
         public void UnregisterEventCallback()
         {
             callback = null;
+            device?.Listeners.Remove(this);
         }
 
         private void Store(Param AParam, float AValue)
@@ -623,14 +651,15 @@ namespace CTSoundCore
             Notify(_etEventMask.EvtValueChanged, AParam.Feature, (uint)AParam.Id);
         }
 
+        /// <summary>Tells the change to the registered callback of every object bound to the endpoint.</summary>
         private void Notify(_etEventMask AEvent, _etFeature AFeature, uint AParamId)
         {
-            if (callback == null || ((uint)AEvent & eventMask) == 0)
-                return;
             _stEventInfo info = new _stEventInfo { @event = AEvent };
             info.eventData.callbackParam.featureId = AFeature;
             info.eventData.callbackParam.paramId = AParamId;
-            callback.EventCallback(info);
+            foreach (SoundCoreMgrClass listener in device.Listeners.ToArray())
+                if (((uint)AEvent & listener.eventMask) != 0)
+                    listener.callback.EventCallback(info);
         }
 
         private static void WriteItem(_PARAM_DATA AData, List<byte[]> AItems)

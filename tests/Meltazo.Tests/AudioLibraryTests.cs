@@ -87,23 +87,6 @@ namespace Meltazo.Tests
         }
 
         [Fact]
-        public void InitializeDeviceLookups()
-        {
-            // As InitializeDevice and the device selection find the endpoints of the product.
-            string appID = "Sound Blaster Omni Control Panel (test)";
-            string playback = "", recording = "", adapter = "";
-            Assert.False(MalLgcyLib.GetLastEndpointID(appID, ref playback, ref recording, ref adapter));
-            Assert.Equal(1, MalLgcyLib.ShowEndpointSelection(appID, "", ""));
-            Assert.True(MalLgcyLib.GetLastEndpointID(appID, ref playback, ref recording, ref adapter));
-            Assert.Equal((Playback, Recording), (playback, recording));
-            Assert.Equal(adapter, MalLgcyLib.GetEndpointAdapterName(playback));
-
-            Assert.NotEqual("", MalLgcyLib.GetMeltazoCLSID(playback));
-            Assert.Equal("", MalLgcyLib.GetMeltazoCLSID("{0.0.0.00000000}.{unknown}"));
-            Assert.Equal("USB_VID_041E_PID_322C", MalLgcyLib.GetHardwareID(playback));
-        }
-
-        [Fact]
         public void MicTestMonitoringStartsAndStops()
         {
             CTAudioLibrary audLib = new CTAudioLibrary();

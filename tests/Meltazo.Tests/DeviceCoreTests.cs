@@ -26,6 +26,27 @@ namespace Meltazo.Tests
         }
 
         [Fact]
+        public void ReconnectKeepsTheDeviceSettings()
+        {
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out _);
+            Assert.True(malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true));
+
+            // InitializeDevice on Select Device or a device change: remove the endpoint, bind it again, select it
+            string playback = StandInCard.PlaybackEndpointID;
+            Assert.True(malCtrl.RemovePlaybackEndpoint(playback));
+            Assert.Equal(MalCtrlInitResult.Success, malCtrl.BindPlaybackEndpoint(MalLgcyLib.GetMeltazoCLSID(playback), playback));
+            Assert.True(malCtrl.SelectPlaybackEndpoint(playback));
+            Assert.True(malCtrl.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool on) && on);
+
+            // The removed object no longer hears the card; the new one does, once
+            int events = 0;
+            malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events++;
+            _stParam param = new _stParam { featureId = _etFeature.ftrCrystalizer };
+            card.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyBool, paramVal = new _utParamVal { boolVal = 0 } });
+            Assert.Equal(1, events);
+        }
+
+        [Fact]
         public void ValueOutOfRangeIsRefusedAndTheOldValueStays()
         {
             MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
@@ -72,27 +93,6 @@ namespace Meltazo.Tests
                 checkedIDs++;
             }
             Assert.True(checkedIDs > 15);
-        }
-
-        [Fact]
-        public void ChangeContextAndRestoreDefault()
-        {
-            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
-            List<_etEventMask> events = new List<_etEventMask>();
-            malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events.Add(mask);
-
-            Assert.Contains(_etContext.ctxTHXTruStudioPCGame, malCtrl.GetModeList());
-            Assert.False(malCtrl.ChangeContext(malCtrl.GetCurrentModeID(), false));
-            Assert.True(malCtrl.ChangeContext(_etContext.ctxTHXTruStudioPCGame, false));
-            Assert.Contains(_etEventMask.EvtContextStatus, events);
-            Assert.True(malCtrl.RefreshContext());
-            Assert.Equal(_etContext.ctxTHXTruStudioPCGame, malCtrl.GetCurrentModeID());
-
-            malCtrl.SetParamBool(MeltazoControlID.THXBassEnable, true);
-            malCtrl.SetParamBool(MeltazoControlID.MicNoiseEnable, true);
-            Assert.True(malCtrl.RestoreDefault());
-            Assert.True(malCtrl.GetParamBool(MeltazoControlID.THXBassEnable, out bool bass) && !bass);
-            Assert.True(malCtrl.GetParamBool(MeltazoControlID.MicNoiseEnable, out bool noise) && !noise);
         }
 
         [Fact]

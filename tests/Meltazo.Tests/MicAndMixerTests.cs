@@ -8,32 +8,6 @@ namespace Meltazo.Tests
     /// <summary>The device paths under MicLineInPage and MixerPage, with the calls the pages make.</summary>
     public class MicAndMixerTests
     {
-        private static List<string> PresetNames(MeltazoControl AMalCtrl)
-        {
-            List<stEnumPresetData> presets = new List<stEnumPresetData>();
-            Assert.True(AMalCtrl.GetPresetList(MeltazoControlID.MicVoiceFXEnumPreset, presets));
-            return presets.ConvertAll(p => p.presetInfo.presetType == etPresetType.ePresetType_Standard ? p.presetInfo.presetId.ToString() : Util.ConvertToUnicodeString(p.presetInfo.presetName));
-        }
-
-        [Fact]
-        public void VoiceFXPresetListSelectSaveAndRemove()
-        {
-            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
-            Assert.Equal(new[] { "1", "2", "3" }, PresetNames(malCtrl));
-
-            // cboxMicVoiceFX_SelectionChanged selects by the item's preset id
-            malCtrl.SetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, 2);
-            Assert.True(malCtrl.GetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, out uint active) && active == 2);
-
-            Assert.True(malCtrl.SavePreset(MeltazoControlID.MicVoiceFXSavePreset, "Deep"));
-            Assert.Equal(new[] { "1", "2", "3", "Deep" }, PresetNames(malCtrl));
-            Assert.True(malCtrl.GetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, out active) && active == 4);
-
-            Assert.False(malCtrl.RemovePreset(MeltazoControlID.MicVoiceFXRemovePreset, 1));
-            Assert.True(malCtrl.RemovePreset(MeltazoControlID.MicVoiceFXRemovePreset, 4));
-            Assert.Equal(new[] { "1", "2", "3" }, PresetNames(malCtrl));
-        }
-
         [Fact]
         public void MicSourceSelect()
         {

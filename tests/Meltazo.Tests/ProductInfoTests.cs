@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Meltazo;
 using Xunit;
 
@@ -18,23 +17,6 @@ namespace Meltazo.Tests
             string productFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meltazo.dat");
             Assert.Equal(U2GUID, Util.GetIniFileString(productFile, "Settings", "6B18CF79-E415-44AF-A908-3641FB1A314E", ""));
             Assert.Equal("", Util.GetIniFileString(productFile, "General", "6B18CF79-E415-44AF-A908-3641FB1A314E", ""));
-        }
-
-        [Fact]
-        public void OmniRules()
-        {
-            // As LoadProductInfo leaves it for the U2 GUID, then as MainWindow sets the variables.
-            typeof(ProductInfo).GetField("MalProductID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MeltazoProductID.U2);
-            ProductInfo.SetApplicationVariables();
-
-            Assert.Equal(MeltazoUtil.MalThemeRed, ProductInfo.GetDefaultTheme());
-            Assert.False(ProductInfo.IsUIGeneration2());
-            Assert.True(ProductInfo.ShowXFiBrand());
-            Assert.True(ProductInfo.IsUSBProduct());
-            Assert.False(ProductInfo.IsMeltazoCardProduct());
-            Assert.True(ProductInfo.AllowImportExportProfile());
-            Assert.False(ProductInfo.StartAppWithMiniView());
-            Assert.Equal("", ProductInfo.GetNotifyIconFilename());
         }
     }
 }

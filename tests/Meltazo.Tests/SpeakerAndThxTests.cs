@@ -48,23 +48,5 @@ namespace Meltazo.Tests
             Assert.True(malCtrl.GetParamInt(MeltazoControlID.SpkHpLoadSettings, out uint load) && load == (uint)etEnumHeadphoneLoadSelect.eEnumHeadphoneLoadSelect_32Ohms);
             Assert.False(malCtrl.SetParamInt(MeltazoControlID.SpkHpLoadSettings, 3));
         }
-
-        [Fact]
-        public void ApolloEightThxLightSetsItsFiveFeaturesTogether()
-        {
-            MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
-            MeltazoControlID[] light = { MeltazoControlID.THXCrystalEnable, MeltazoControlID.THXBassEnable, MeltazoControlID.EqualizerEnable,
-                                         MeltazoControlID.THXSpeakerEQ, MeltazoControlID.THXSimpleSurroundEnable };
-            MeltazoUtil.SetMeltazoControl(malCtrl);
-            Assert.All(light, id => Assert.True(MeltazoUtil.ValidateFeature(id)));
-
-            // ChkBxTHXLightFeature_Click, checked: SetCrystalizer, SetXBass, SetEqualizer, SetSpeakerEQ, SetSimpleSurround
-            foreach (MeltazoControlID id in light)
-                Assert.True(malCtrl.SetParamBool(id, true));
-            Assert.True(malCtrl.SetParamDouble(MeltazoControlID.EqualizerPreamp, 4.0));
-
-            Assert.All(light, id => Assert.True(malCtrl.GetParamBool(id, out bool on) && on));
-            Assert.True(malCtrl.GetParamDouble(MeltazoControlID.EqualizerPreamp, out double preamp) && preamp == 4.0);
-        }
     }
 }

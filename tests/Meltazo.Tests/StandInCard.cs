@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using CTSoundCore;
 using Meltazo;
+using Xunit;
 
 // The app keeps state in statics (the product, MeltazoUtil's device control), so the tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -10,46 +9,41 @@ using Meltazo;
 namespace Meltazo.Tests
 {
     /// <summary>
-    /// Does the host's part that COM does on Windows, and nothing more: it puts a stand-in card
-    /// where COM activation would (SoundCoreObject's scMgr/scCtrl), runs the object's own
-    /// InitializeSoundCore, and hands the object to MeltazoControl as BindPlaybackEndpoint and
-    /// BindRecordingEndpoint would.
+    /// Binds a MeltazoControl to the stand-in card's playback and recording endpoints as InitializeDevice
+    /// does (the endpoint's CLSID, BindPlaybackEndpoint / BindRecordingEndpoint, select), on a card
+    /// fresh from the factory. The card objects it hands out are bound to the same endpoints, as the
+    /// device itself: what they change, the program sees.
     /// </summary>
     internal static class StandInCard
     {
         public static readonly string PlaybackEndpointID, RecordingEndpointID;
-        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
         static StandInCard()
         {
             MalLgcyLib.GetSupportedAdapterInfo(out _, out PlaybackEndpointID, out RecordingEndpointID, out _);
         }
 
-        public static SoundCoreObject Create(string AEndpointID, out SoundCoreMgrClass ACard)
-        {
-            SoundCoreObject scObject = new SoundCoreObject("", AEndpointID);
-            ACard = new SoundCoreMgrClass();
-            typeof(SoundCoreObject).GetField("scMgr", Private).SetValue(scObject, ACard);
-            typeof(SoundCoreObject).GetField("scCtrl", Private).SetValue(scObject, ACard);
-            typeof(SoundCoreObject).GetMethod("InitializeSoundCore", Private).Invoke(scObject, null);
-            return scObject;
-        }
-
         /// <summary>A MeltazoControl bound to the stand-in card's playback and recording endpoints.</summary>
         public static MeltazoControl Bind(out SoundCoreMgrClass APlaybackCard, out SoundCoreMgrClass ARecordingCard)
         {
+            SoundCoreMgrClass.ResetDevices();
             MeltazoControl malCtrl = new MeltazoControl();
-            Attach(malCtrl, "PlaybackCtrlList", Create(PlaybackEndpointID, out APlaybackCard));
-            Attach(malCtrl, "RecordingCtrlList", Create(RecordingEndpointID, out ARecordingCard));
+            Assert.Equal(MalCtrlInitResult.Success, malCtrl.BindPlaybackEndpoint(MalLgcyLib.GetMeltazoCLSID(PlaybackEndpointID), PlaybackEndpointID));
+            Assert.Equal(MalCtrlInitResult.Success, malCtrl.BindRecordingEndpoint(MalLgcyLib.GetMeltazoCLSID(RecordingEndpointID), RecordingEndpointID));
             malCtrl.SelectPlaybackEndpoint(PlaybackEndpointID);
             malCtrl.SelectRecordingEndpoint(RecordingEndpointID);
+            APlaybackCard = Card(PlaybackEndpointID);
+            ARecordingCard = Card(RecordingEndpointID);
             return malCtrl;
         }
 
-        private static void Attach(MeltazoControl AMalCtrl, string AListName, SoundCoreObject AObject)
+        private static SoundCoreMgrClass Card(string AEndpointID)
         {
-            AObject.evtSoundCoreCallbackHandler += (SoundCoreCallbackHandler)typeof(MeltazoControl).GetField("SoundCoreObjectCallback", Private).GetValue(AMalCtrl);
-            ((List<SoundCoreObject>)typeof(MeltazoControl).GetField(AListName, Private).GetValue(AMalCtrl)).Add(AObject);
+            SoundCoreMgrClass card = new SoundCoreMgrClass();
+            _stHardwareInfo info = new _stHardwareInfo { infoType = _etHardwareInfoType.hwEndpointId, info = new _utInfo { endpointId = new ushort[260] } };
+            Array.Copy(Array.ConvertAll(AEndpointID.ToCharArray(), c => (ushort)c), info.info.endpointId, AEndpointID.Length);
+            card.BindHardware(ref info);
+            return card;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Meltazo
     {
         private const int MAX_PATH = 260;
         private CTSoundCore.ISoundCore scCtrl = null;
-        private object scMgr; // store instance of SoundCoreMgrClass, as an object, because we do not have a type defined
+        private object scMgr; // store instance of SoundCoreMgrClass, as an object: the interop's coclass, or the class registered for another CLSID
         private EventMonitor scEventMonitor;
         private CTSoundCore.IEventNotify scIEventNotify;
         private EventCallbackHandler evtCallbackHandler;
@@ -143,7 +143,7 @@ namespace Meltazo
                 GuidConverter guidConvert = new GuidConverter();
                 Guid SoundCoreMgrCLSID = (Guid)guidConvert.ConvertFromString(AGUID);
 
-                Type SoundCoreMgrType = Type.GetTypeFromCLSID(SoundCoreMgrCLSID);
+                Type SoundCoreMgrType = SoundCoreMgrCLSID == typeof(CTSoundCore.SoundCoreMgrClass).GUID ? typeof(CTSoundCore.SoundCoreMgrClass) : Type.GetTypeFromCLSID(SoundCoreMgrCLSID);
                 scMgr = Activator.CreateInstance(SoundCoreMgrType);
                 scCtrl = (CTSoundCore.ISoundCore)scMgr;
                 InitializeSoundCore();
@@ -169,7 +169,8 @@ namespace Meltazo
             {
                 if (scIEventNotify != null)
                     scIEventNotify.UnregisterEventCallback();
-                Marshal.ReleaseComObject(scMgr);
+                if (Marshal.IsComObject(scMgr))
+                    Marshal.ReleaseComObject(scMgr);
             }
         }
 
