@@ -127,8 +127,12 @@ namespace Meltazo
         private static long NextHandle = 0x1000;
         internal static string MonitoredInput = "", MonitoringOutput = "";
 
-        internal static Endpoint Find(string AEndpointID) =>
-            Endpoints.Find(e => string.Equals(e.ID, AEndpointID, StringComparison.OrdinalIgnoreCase));
+        /// <summary>The endpoint of an id, which ends at its first NUL when it comes from a fixed-size buffer.</summary>
+        internal static Endpoint Find(string AEndpointID)
+        {
+            string id = AEndpointID?.Split('\0')[0];
+            return Endpoints.Find(e => string.Equals(e.ID, id, StringComparison.OrdinalIgnoreCase));
+        }
 
         private static IntPtr NewHandle(Endpoint AEndpoint, CTPARTSUBTYPE APart, Delegate AProc, IntPtr AUser)
         {
@@ -354,12 +358,13 @@ namespace Meltazo
             return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
-        // Monitoring connectors of an input endpoint
+        // Monitoring connectors of an output endpoint: the adapter's input heard on it, with the
+        // volume and mute kept on the output endpoint
 
         public static CTAUDENDPOINTRESULT CSCTOpenMonitoringControl(string AEndpointID, uint AFlags, ref CTHANDLECOLLECTION ACollection)
         {
             Endpoint e = Find(AEndpointID);
-            if (e == null || e.Flow != CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Capture) return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_NotFound;
+            if (e == null || e.Flow != CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render) return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_NotFound;
             ACollection.dwCount = 1;
             ACollection.pHandleArray = Marshal.AllocHGlobal(IntPtr.Size);
             Marshal.WriteIntPtr(ACollection.pHandleArray, NewHandle(e, CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringVolume, null, IntPtr.Zero));
@@ -378,7 +383,7 @@ namespace Meltazo
         public static CTAUDENDPOINTRESULT CSCTGetNameOfConnectorOfMonitoringControl(IntPtr AHandle, ref string AName)
         {
             if (!Handles.TryGetValue(AHandle, out Handle h)) return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_InvalidArg;
-            AName = h.Endpoint.Name;
+            AName = Endpoints.Find(e => e.Adapter == h.Endpoint.Adapter && e.Flow == CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Capture)?.Name ?? h.Endpoint.Name;
             return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 

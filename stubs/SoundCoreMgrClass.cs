@@ -24,6 +24,7 @@ namespace CTSoundCore
         private const int E_FAIL = unchecked((int)0x80004005);
         private const int E_INVALIDARG = unchecked((int)0x80070057);
         private const int PresetNameBytes = 64;
+        private const uint Headphones = 0x80000000;
 
         private class Param
         {
@@ -73,6 +74,8 @@ namespace CTSoundCore
             public int ActiveProfile;
             public _etContext Context = _etContext.ctxTHXTruStudioPCMusicQuattro;
             public Dictionary<Param, float> ThxProfile;
+            // The speaker configuration that the output switch brings back from headphones
+            public uint Speakers = 0x3F03F;
             // The objects bound to the endpoint whose callback is registered
             public readonly List<SoundCoreMgrClass> Listeners = new List<SoundCoreMgrClass>();
         }
@@ -152,11 +155,13 @@ namespace CTSoundCore
             Bool(_etFeature.ftrBassManagement, 0, "Bass Management", false);
             Float(_etFeature.ftrBassManagement, 1, "Crossover Frequency", 50, 250, 10, 80);
             Bool(_etFeature.ftrBassManagement, 6, "Bass Boost", false);
-            DWord(_etFeature.ftrProcessingControl, 0, "Speaker Configuration", 0, 0xFFFF, 0x3F);
+            // A speaker configuration carries its speakers twice: bits 0-11, and the optional ones in bits
+            // 12-23; headphones are 0x80000000. It and the output switch (param 15) are one setting.
+            DWord(_etFeature.ftrProcessingControl, 0, "Speaker Configuration", 0, Headphones, 0x3F03F);
             DWord(_etFeature.ftrProcessingControl, 1, "Physical Speakers", 0, 0xFFFF, 0x3F);
             DWord(_etFeature.ftrProcessingControl, 2, "Full Range Speakers", 0, 0xFFFF, 0x3);
-            List(_etFeature.ftrProcessingControl, 3, "Speaker Configurations", UInts(0x3, 0x33, 0x3F));
-            DWord(_etFeature.ftrMeltazoDeviceControl, 15, "Output", 0, 1, 0);
+            List(_etFeature.ftrProcessingControl, 3, "Speaker Configurations", UInts(0x3003, 0x33033, 0x3F03F, Headphones));
+            DWord(_etFeature.ftrMeltazoDeviceControl, 15, "Output", 0, 1, 1);
             List(_etFeature.ftrMeltazoDeviceControl, 14, "Outputs", UInts(0, 1));
             DWord(_etFeature.ftrMeltazoDeviceControl, 16, "Headphone Gain", 0, 2, 0);
             Bool(_etFeature.ftrMeltazoDeviceControl, 17, "Retain Headphone Gain", false);
@@ -194,13 +199,13 @@ namespace CTSoundCore
             Float(_etFeature.ftrEAXEnvironment, 1, "EAX Level", 0, 1, 0.01f, 0.5f);
             Bank(_etFeature.ftrEAX3, "Room", null, "Hall", null, "Cave", null);
             // The card's voice input sources (etVIPInputSource 1 and 2, on its capture endpoint),
-            // listed on the playback endpoint; the capture endpoint selects one
+            // listed on the playback endpoint; the capture endpoint describes them too, and selects one
             Add(_etFeature.ftrProcessingControl, 6, "Voice Input Sources", _etParamType.ptyDWord, 0, 0, 0, 0, true);
             DWord(_etFeature.ftrDirectMonitorControl, 0, "Line-in Direct Monitor", 0, 1, 0);
             DWord(_etFeature.ftrDirectMonitorControl, 1, "Mic Direct Monitor", 0, 1, 0);
             ProfileEffects(0x96, _etFeature.ftrCMSS3D, 0, 1, _etFeature.ftrDialogPlus, 2, 3, _etFeature.ftrSmartVolume, 4, 5, 6,
                            _etFeature.ftrCrystalizer, 7, 8, _etFeature.ftrGraphicEQ, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20,
-                           _etFeature.ftrBassManagement, 21, 22, _etFeature.ftrXBass, 24, 25, 23);
+                           _etFeature.ftrXBass, 24, 25, 23);
             HWProfile(2, 0, false);
             HWProfile(1, 0, false, _etFeature.ftrCMSS3D, 0, 1, _etFeature.ftrDialogPlus, 0, 1);
             HWProfile(3, 0, false, _etFeature.ftrCrystalizer, 0, 1, _etFeature.ftrXBass, 0, 1);
@@ -218,6 +223,7 @@ namespace CTSoundCore
             Bool(_etFeature.ftrVIP_MicArray, 0, "Voice Focus", false);
             Float(_etFeature.ftrVIP_MicArray, 2, "Voice Focus Angle", 0, 1, 0.01f, 0.5f);
             DWord(_etFeature.ftrProcessingControl, 4, "Voice Input Source", 1, 2, 1);
+            Add(_etFeature.ftrProcessingControl, 6, "Voice Input Sources", _etParamType.ptyDWord, 0, 0, 0, 0, true);
             ProfileEffects(0x95, _etFeature.ftrVIP_AEC, 0, _etFeature.ftrVIP_NoiseReduction, 4, _etFeature.ftrVIP_MicArray, 6, 8,
                            _etFeature.ftrVIP_VoiceFX, 10, _etFeature.ftrVIP_MicSmartVolume, 44, 45);
             HWProfile(0x41, 0, true, _etFeature.ftrVIP_NoiseReduction, 0, 1);
@@ -649,7 +655,32 @@ namespace CTSoundCore
             if (profiles.Count > 0 && profiles[activeProfile].AutoSave && profiles[activeProfile].Saved.ContainsKey(AParam))
                 profiles[activeProfile].Saved[AParam] = AValue;
             Notify(_etEventMask.EvtValueChanged, AParam.Feature, (uint)AParam.Id);
+            Follow(AParam);
         }
+
+        /// <summary>What the card changes with a value. Surround and Stereo Surround are one mode: switching
+        /// one on switches the other off, and Surround Type follows (1 = CMSS, 2 = Stereo). The speaker
+        /// configuration and the output switch are one setting: headphones are output 0, speakers output 1.</summary>
+        private void Follow(Param AParam)
+        {
+            uint value = (uint)AParam.Value;
+            if (AParam.Id == 0 && value == 1 && (AParam.Feature == _etFeature.ftrCMSS3D || AParam.Feature == _etFeature.ftrSimpleSurround))
+            {
+                bool cmss = AParam.Feature == _etFeature.ftrCMSS3D;
+                Store(ParamOf(cmss ? _etFeature.ftrSimpleSurround : _etFeature.ftrCMSS3D, 0), 0);
+                Store(ParamOf(_etFeature.ftrSurroundType, 0), cmss ? 1 : 2);
+            }
+            else if (AParam.Feature == _etFeature.ftrProcessingControl && AParam.Id == 0)
+            {
+                if (value != Headphones)
+                    device.Speakers = value;
+                Store(ParamOf(_etFeature.ftrMeltazoDeviceControl, 15), value == Headphones ? 0 : 1);
+            }
+            else if (AParam.Feature == _etFeature.ftrMeltazoDeviceControl && AParam.Id == 15)
+                Store(ParamOf(_etFeature.ftrProcessingControl, 0), value == 0 ? Headphones : device.Speakers);
+        }
+
+        private Param ParamOf(_etFeature AFeature, int AId) => parameters.Find(x => x.Feature == AFeature && x.Id == AId);
 
         /// <summary>Tells the change to the registered callback of every object bound to the endpoint.</summary>
         private void Notify(_etEventMask AEvent, _etFeature AFeature, uint AParamId)

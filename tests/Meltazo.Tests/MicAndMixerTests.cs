@@ -13,7 +13,9 @@ namespace Meltazo.Tests
         {
             MeltazoControl malCtrl = StandInCard.Bind(out _, out _);
 
-            // InitializeRecordingDevice lists the voice input sources, each on its endpoint
+            // InitializeRecordingDevice shows the selector when the recording object has the sources, and
+            // lists them from the playback object, each with its endpoint
+            Assert.True(malCtrl.HasMeltazoControlID(MeltazoControlID.MicEnumVIPSource));
             List<stVIPInputSourceInfo> sources = new List<stVIPInputSourceInfo>();
             Assert.True(malCtrl.GetVIPSourceList(MeltazoControlID.MicEnumVIPSource, sources));
             Assert.Equal(new[] { etVIPInputSource.eVIPInputSource_LineMic1, etVIPInputSource.eVIPInputSource_LineMic2 }, sources.ConvertAll(s => s.source));

@@ -32,16 +32,16 @@ namespace Meltazo.Tests
 
             List<_stEnumSpeakerConfigData> configs = new List<_stEnumSpeakerConfigData>();
             Assert.True(malCtrl.GetSpkConfigList(MeltazoControlID.SpkEnumSpkConfig, configs));
-            Assert.Equal(new uint[] { 0x3, 0x33, 0x3F }, configs.ConvertAll(c => c.speakerMask));
-            Assert.True(malCtrl.SetParamInt(MeltazoControlID.SpkConfig, 0x33));
-            Assert.True(malCtrl.GetParamInt(MeltazoControlID.SpkConfig, out uint config) && config == 0x33);
+            Assert.Equal(new uint[] { 0x3003, 0x33033, 0x3F03F, 0x80000000 }, configs.ConvertAll(c => c.speakerMask));
+            Assert.True(malCtrl.SetParamInt(MeltazoControlID.SpkConfig, 0x33033));
+            Assert.True(malCtrl.GetParamInt(MeltazoControlID.SpkConfig, out uint config) && config == 0x33033);
 
             // UpdateMultiplexOutputs shows both choices; SelectSpeakersHeadphonesMux picks one
             List<_stEnumMultiplexOutputsItemsData> outputs = new List<_stEnumMultiplexOutputsItemsData>();
             Assert.True(malCtrl.GetMultiplexOutputsList(MeltazoControlID.SpkEnumMultiplexOutputs, outputs));
             Assert.Equal(new uint[] { (uint)etMultiplexOutputs.eMultiplexOutHeadphone, (uint)etMultiplexOutputs.eMultiplexOutSpeaker }, outputs.ConvertAll(o => o.dwItem));
-            Assert.True(malCtrl.SetParamInt(MeltazoControlID.SpkMultiplexOutput, (uint)etMultiplexOutputs.eMultiplexOutSpeaker));
-            Assert.True(malCtrl.GetParamInt(MeltazoControlID.SpkMultiplexOutput, out uint output) && output == (uint)etMultiplexOutputs.eMultiplexOutSpeaker);
+            Assert.True(malCtrl.SetParamInt(MeltazoControlID.SpkMultiplexOutput, (uint)etMultiplexOutputs.eMultiplexOutHeadphone));
+            Assert.True(malCtrl.GetParamInt(MeltazoControlID.SpkMultiplexOutput, out uint output) && output == (uint)etMultiplexOutputs.eMultiplexOutHeadphone);
 
             // rbtnHeadphoneGain_Click: normal gain is 32 ohms, high gain 600
             Assert.True(malCtrl.SetParamInt(MeltazoControlID.SpkHpLoadSettings, (uint)etEnumHeadphoneLoadSelect.eEnumHeadphoneLoadSelect_32Ohms));
