@@ -20,6 +20,7 @@ namespace Meltazo
             ProductInfo.LoadProductInfo();
             if (e.Args.Contains("/r") && Meltazo.MainWindow.CheckDoNotRunAtStartupFromRegistry() == "1")
             {
+                StartupUri = null;
                 Shutdown();
                 return;
             }

@@ -652,6 +652,7 @@ namespace Meltazo
             {
                 if(aplEightPage != null) aplEightPage.InitializeTHXLightFeature();
             }
+            else if (MiniSelectionPage != null) MiniSelectionPage.InitializeFeatures();
 
             ResetToFirstPage(isPlaybackDevChanged);
             return true;
@@ -1091,7 +1092,7 @@ namespace Meltazo
                     String[] args = Util.ParseCmdlineStr(RunValue);
                     if (args.Length > 0)
                     {
-                        String FilePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
+                        String FilePath = Environment.ProcessPath;
                         String AppFileName = System.IO.Path.GetFileName(FilePath);
                         if (System.IO.Path.GetFileName(args[0]).ToLower() == AppFileName.ToLower())
                         {
@@ -2272,6 +2273,8 @@ namespace Meltazo
                 optDialog.ShowDialog();
             }
             catch { }
+            miRunAtStartup.IsChecked = GetRunAtStartup();
+            miRunAtStartupMini.IsChecked = miRunAtStartup.IsChecked;
         }
 
         private void winMain_Activated(object sender, EventArgs e)
@@ -2300,7 +2303,7 @@ namespace Meltazo
             Storyboard MainToMiniview = (Storyboard)this.FindResource("MainToMiniview");
 
             // they have different visible layout
-            if (ProductInfo.GetMeltazoProductID() != MeltazoProductID.Apollo8)
+            if (MiniSelectionPage != null)
             {
                 MiniSelectionPage.ResetPage();
             }
@@ -2315,7 +2318,7 @@ namespace Meltazo
 
             MiniviewToMainview.Completed += OnAnimationToMainViewCompleted;
 
-            if (ProductInfo.GetMeltazoProductID() != MeltazoProductID.Apollo8)
+            if (MiniSelectionPage != null)
             {
                 MiniviewSelectionPage.SetBackToMainProperty(MiniSelectionPage, true);
 
@@ -2404,12 +2407,13 @@ namespace Meltazo
  
         private void btnSpkSettings_SettingsSelectionChanged(Object sender)
         {
-            MeltazoSpkFtList.SetGroupSelected(btnSpkSettings.SettingsSelected);
+            // a list whose button is hidden has no group to collapse into: it stays shown
+            MeltazoSpkFtList.SetGroupSelected(btnSpkSettings.SettingsSelected || btnSpkSettings.Visibility != Visibility.Visible);
         }
 
         private void btnMicSettings_SettingsSelectionChanged(Object sender)
         {
-            MeltazoMicFtList.SetGroupSelected(btnMicSettings.SettingsSelected);
+            MeltazoMicFtList.SetGroupSelected(btnMicSettings.SettingsSelected || btnMicSettings.Visibility != Visibility.Visible);
         }
 
         private void btnDeviceInfo_DeviceButtonClick(object sender, RoutedEventArgs e)

@@ -18,7 +18,7 @@ namespace Meltazo
         private void OptionDialog_Loaded(object sender, RoutedEventArgs e)
         {
             Title = App.AppTitle;
-            ckboxRunAtStartup.IsChecked = MeltazoUtil.GetCurrentUserRegistryKey("", RegKeyDoNotRunAtStartup, "") != "1";
+            ckboxRunAtStartup.IsChecked = Meltazo.MainWindow.CheckDoNotRunAtStartupFromRegistry() != "1";
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)

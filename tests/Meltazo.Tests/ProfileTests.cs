@@ -120,18 +120,21 @@ namespace Meltazo.Tests
         [Fact]
         public void RestoreDefaultsAsTheMenuDoes()
         {
-            // MainWindow.ShowRestoreDefault, once confirmed (HotKeyMgr.UnbindAllHotKey calls HKDetect.dll, which is Windows only)
+            // MainWindow.ShowRestoreDefault, once confirmed; HKDetect.dll, the maker's, is absent
             MalCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true);
+            MalCtrl.SetParamBool(MeltazoControlID.MicNoiseEnable, true);
             Profiles.SaveAsProfile("Mine");
 
             Profiles.RestoreDefault();
             new EncoderManager().StopEncoder(MalCtrl);
+            HotKeyMgr.UnbindAllHotKey(StandInCard.PlaybackEndpointID);
             MalLgcyLib.StopAllOutputEndpointGlobalMonitorAudioInputEndpoint(StandInCard.PlaybackEndpointID, MalLgcyLib.GetEndpointAdapterName(StandInCard.PlaybackEndpointID));
             Assert.True(MalCtrl.RestoreDefault());
 
             Assert.Equal("Default", Profiles.GetProfileDisplayName());
             Assert.Equal(1, Profiles.GetProfileIndex());
             Assert.True(MalCtrl.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool on) && !on);
+            Assert.True(MalCtrl.GetParamBool(MeltazoControlID.MicNoiseEnable, out on) && !on);
         }
 
         [Fact]

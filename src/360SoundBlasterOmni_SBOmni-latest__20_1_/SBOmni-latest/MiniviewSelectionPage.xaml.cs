@@ -211,6 +211,12 @@ namespace Meltazo
 
         private void MiniviewSelection_Loaded(object sender, RoutedEventArgs e)
         {
+            InitializeFeatures();
+        }
+
+        /// <summary>Sets the page up from the bound device: the THX switch, and the rows of the effects it has.</summary>
+        public void InitializeFeatures()
+        {
             InitializeMasterOnOff();
             UpdateMasterOnOff();
             GetTHXFeatureStatus();
@@ -236,6 +242,7 @@ namespace Meltazo
             }
             else
             {
+                RowApSurround.Height = GridLength.Auto;
                 MiniviewTHXPage.SetSurroundEnabledProperty(MiniTHXPage, MeltazoUtil.UpdateFeatureValue(MeltazoControlID.THXSurroundEnable, BtnMiniApSurround));
                 ChangedSurroundColor(System.Convert.ToBoolean(MiniviewTHXPage.GetSurroundEnabledProperty(MiniTHXPage)));
             }
@@ -248,6 +255,7 @@ namespace Meltazo
             }
             else
             {
+                RowApCrystalizer.Height = GridLength.Auto;
                 MiniviewTHXPage.SetCrystalizerEnabledProperty(MiniTHXPage, MeltazoUtil.UpdateFeatureValue(MeltazoControlID.THXCrystalEnable, BtnMiniApCrystalizer));
                 ChangedCrystalizerColor(System.Convert.ToBoolean(MiniviewTHXPage.GetCrystalizerEnabledProperty(MiniTHXPage)));
             }
@@ -260,6 +268,7 @@ namespace Meltazo
             }
             else
             {
+                RowApSpeaker.Height = GridLength.Auto;
                 MiniviewTHXPage.SetBassEnabledProperty(MiniTHXPage, MeltazoUtil.UpdateFeatureValue(MeltazoControlID.THXBassEnable, BtnMiniApSpeaker));
                 ChangedSpeakerColor(System.Convert.ToBoolean(MiniviewTHXPage.GetBassEnabledProperty(MiniTHXPage)));
             }
@@ -272,6 +281,7 @@ namespace Meltazo
             }
             else
             {
+                RowApDialogPlus.Height = GridLength.Auto;
                     MiniviewTHXPage.SetDialogPlusEnabledProperty(MiniTHXPage, MeltazoUtil.UpdateFeatureValue(MeltazoControlID.THXDlgPlusEnable, BtnMiniApDialogPlus));
                     ChangedDialogPlusColor(System.Convert.ToBoolean(MiniviewTHXPage.GetDialogPlusEnabledProperty(MiniTHXPage)));
             }
@@ -284,6 +294,7 @@ namespace Meltazo
             }
             else
             {
+                RowApSmartVol.Height = GridLength.Auto;
                 MiniviewTHXPage.SetSmartVolEnabledProperty(MiniTHXPage, MeltazoUtil.UpdateFeatureValue(MeltazoControlID.THXSmrtVolEnable, BtnMiniApSmartVol));
                 ChangedSmartVolColor(System.Convert.ToBoolean(MiniviewTHXPage.GetSmartVolEnabledProperty(MiniTHXPage)));
             }
