@@ -58,7 +58,7 @@ namespace Meltazo
 			boolUpdateUI = true;
 			EnableID = AEnableID;
 			ValueID = AValueID;
-			ChkBxTHXEffect.Content = AMode.ToString().Substring("THXEffect".Length);
+			ChkBxTHXEffect.Content = THXEffectControl.GetEffectName(AMode);
 			MeltazoUtil.InitializeCheckbox(EnableID, ChkBxTHXEffect);
 			MeltazoUtil.InitializeSlider(ValueID, CTSliderTHXEffect);
 			double Value;

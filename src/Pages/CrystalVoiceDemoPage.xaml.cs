@@ -26,6 +26,12 @@ namespace Meltazo
 
         private void CrystalVoiceDemoPage_Unloaded(object sender, RoutedEventArgs e)
         {
+            StopActivities();
+        }
+
+        /// <summary>Stops hearing the microphone.</summary>
+        public void StopActivities()
+        {
             if (tbtnListen.IsChecked != true) return;
             tbtnListen.IsChecked = false;
             AudioLibrary.StopMonitorAudioInputEndpoint();

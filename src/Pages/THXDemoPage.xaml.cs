@@ -28,6 +28,16 @@ namespace Meltazo
             if (Player != null) Player.Stop();
         }
 
+        /// <summary>Leaving the page stops the video and takes the player off the page, as THXTruStudioProPage does.</summary>
+        private void THXDemoPage_Unloaded(object sender, RoutedEventArgs e)
+        {
+            CTMediaPlayerWindow Player = CTSingleMediaPlayerMgr.GetCTMediaPlayerWindow();
+            if (Player == null) return;
+            Player.Stop();
+            Player.UnRegisterCTMediaPlayerCallback(MediaPlayerCallback);
+            Player.Hide();
+        }
+
         private void btnPlay_Click(object sender, RoutedEventArgs e)
         {
             CTMediaPlayerWindow Player = CTSingleMediaPlayerMgr.GetCTMediaPlayerWindow();

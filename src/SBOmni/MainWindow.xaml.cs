@@ -1406,6 +1406,10 @@ namespace Meltazo
                     page = GetMeltazoPage(MeltazoFeaturesID.THXDemoPage, true);
                     if (page != null) (page as THXDemoPage).StopActivities();
                     break;
+                case MeltazoFeaturesID.CrystalVoiceDemoPage:
+                    page = GetMeltazoPage(MeltazoFeaturesID.CrystalVoiceDemoPage, true);
+                    if (page != null) (page as CrystalVoiceDemoPage).StopActivities();
+                    break;
                 case MeltazoFeaturesID.ScoutMode:
                     break;
 

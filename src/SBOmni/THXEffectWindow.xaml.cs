@@ -89,8 +89,8 @@ namespace Meltazo
         {
             int i = (int)CurrentMode;
             double Range = LevelMax[i] - LevelMin[i];
-            tblkEffect.Text = CurrentMode.ToString().Substring("THXEffect".Length);
-            tblkEnable.Text = Enable[i] ? "On" : "Off";
+            tblkEffect.Text = THXEffectControl.GetEffectName(CurrentMode);
+            tblkEnable.Text = MeltazoUtil.GetResourceString(Enable[i] ? "resStrOn" : "resStrOff");
             pbarLevel.Value = (Range > 0) ? (Level[i] - LevelMin[i]) / Range : 0;
             pbarLevel.IsEnabled = Enable[i];
         }

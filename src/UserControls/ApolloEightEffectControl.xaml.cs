@@ -5,7 +5,8 @@ namespace Meltazo
 {
     /// <summary>
     /// The picture of the Apollo8 "THX light" effect: the speaker type it is tuned for, its strength
-    /// (0 to 1) and whether it is off. The page sets these through attached properties.
+    /// (0 to 100, the page's normalized level) and whether it is off. The page sets these through
+    /// attached properties.
     /// </summary>
     public partial class ApolloEightEffectControl : UserControl
     {
