@@ -11,15 +11,12 @@ namespace Meltazo.Tests
         [Fact]
         public void ThxEffectSetReachesTheCardAndReadsBack()
         {
-            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out _);
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreObject card, out _);
 
             Assert.True(malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true));
             Assert.True(malCtrl.SetParamFloat(MeltazoControlID.THXCrystalValue, 0.8f));
 
-            _stParam param = new _stParam { featureId = _etFeature.ftrCrystalizer };
-            _stParamValue value = new _stParamValue();
-            card.GetParamValue(param, ref value);
-            Assert.Equal(1, value.paramVal.boolVal);
+            Assert.True(card.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool onTheCard) && onTheCard);
             Assert.True(malCtrl.GetParamBool(MeltazoControlID.THXCrystalEnable, out bool enabled) && enabled);
             Assert.True(malCtrl.GetParamFloat(MeltazoControlID.THXCrystalValue, out float level));
             Assert.Equal(0.8f, level);
@@ -28,7 +25,7 @@ namespace Meltazo.Tests
         [Fact]
         public void ReconnectKeepsTheDeviceSettings()
         {
-            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out _);
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreObject card, out _);
             Assert.True(malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, true));
 
             // InitializeDevice on Select Device or a device change: remove the endpoint, bind it again, select it
@@ -41,8 +38,7 @@ namespace Meltazo.Tests
             // The removed object no longer hears the card; the new one does, once
             int events = 0;
             malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events++;
-            _stParam param = new _stParam { featureId = _etFeature.ftrCrystalizer };
-            card.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyBool, paramVal = new _utParamVal { boolVal = 0 } });
+            Assert.True(card.SetParamBool(MeltazoControlID.THXCrystalEnable, false));
             Assert.Equal(1, events);
         }
 
@@ -60,15 +56,12 @@ namespace Meltazo.Tests
         [Fact]
         public void ChangeOnTheCardRaisesMeltazoCallbackWithItsControlID()
         {
-            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out SoundCoreMgrClass micCard);
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreObject card, out SoundCoreObject micCard);
             List<(_etEventMask, MeltazoControlID, string)> events = new List<(_etEventMask, MeltazoControlID, string)>();
             malCtrl.MeltazoCallback += (mask, id, param, endpoint) => events.Add((mask, id, endpoint));
 
-            _stParam param = new _stParam { featureId = _etFeature.ftrGraphicEQ };
-            param.paramId.paramIdGraphicEQ = _etParamGraphicEQ.paramIdBand3;
-            card.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyFloat, paramVal = new _utParamVal { floatVal = 4 } });
-            param = new _stParam { featureId = _etFeature.ftrVIP_AEC };
-            micCard.SetParamValue(param, new _stParamValue { paramType = _etParamType.ptyBool, paramVal = new _utParamVal { boolVal = 1 } });
+            Assert.True(card.SetParamFloat(MeltazoControlID.EqualizerBand3, 4));
+            Assert.True(micCard.SetParamBool(MeltazoControlID.MicEchoEnable, true));
 
             Assert.Equal(new[] {
                 (_etEventMask.EvtValueChanged, MeltazoControlID.EqualizerBand3, StandInCard.PlaybackEndpointID),
@@ -98,17 +91,14 @@ namespace Meltazo.Tests
         [Fact]
         public void MicrophoneIDsGoToTheRecordingObject()
         {
-            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out SoundCoreMgrClass micCard);
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreObject card, out SoundCoreObject micCard);
 
             Assert.True(malCtrl.HasMeltazoControlID(MeltazoControlID.MicVoiceFXEnable));
             Assert.False(malCtrl.HasMeltazoControlID(MeltazoControlID.MicEqEnable));
             Assert.True(malCtrl.SetParamBool(MeltazoControlID.MicVoiceFXEnable, true));
 
-            _stParam param = new _stParam { featureId = _etFeature.ftrVIP_VoiceFX };
-            _stParamValue value = new _stParamValue();
-            micCard.GetParamValue(param, ref value);
-            Assert.Equal(1, value.paramVal.boolVal);
-            Assert.Throws<System.Runtime.InteropServices.COMException>(() => card.GetParamValue(param, ref value));
+            Assert.True(micCard.GetParamBool(MeltazoControlID.MicVoiceFXEnable, out bool on) && on);
+            Assert.False(card.GetParamBool(MeltazoControlID.MicVoiceFXEnable, out _));
         }
 
         [Fact]

@@ -12,15 +12,13 @@ namespace Meltazo.Tests
         [Fact]
         public void ThxMasterOnOffAndEffectLevel()
         {
-            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreMgrClass card, out _);
+            MeltazoControl malCtrl = StandInCard.Bind(out SoundCoreObject card, out _);
 
             // btnTHXPower_Click and sldrTHXSurround_ValueChanged
             Assert.True(malCtrl.SetParamBool(MeltazoControlID.THXMasterOnOff, false));
             Assert.True(malCtrl.SetParamDouble(MeltazoControlID.THXSurroundValue, 0.25));
 
-            _stParamValue value = new _stParamValue();
-            card.GetParamValue(new _stParam { featureId = _etFeature.ftrEfxMasterControl, paramId = new _utParamId { paramIdInvalid = (_etParam)2 } }, ref value);
-            Assert.Equal(0, value.paramVal.boolVal);
+            Assert.True(card.GetParamBool(MeltazoControlID.THXMasterOnOff, out bool on) && !on);
             Assert.True(malCtrl.GetParamDouble(MeltazoControlID.THXSurroundValue, out double level));
             Assert.Equal(0.25, level, 6);
         }

@@ -1,4 +1,3 @@
-using System;
 using CTSoundCore;
 using Meltazo;
 using Xunit;
@@ -11,8 +10,8 @@ namespace Meltazo.Tests
     /// <summary>
     /// Binds a MeltazoControl to the stand-in card's playback and recording endpoints as InitializeDevice
     /// does (the endpoint's CLSID, BindPlaybackEndpoint / BindRecordingEndpoint, select), on a card
-    /// fresh from the factory. The card objects it hands out are bound to the same endpoints, as the
-    /// device itself: what they change, the program sees.
+    /// fresh from the factory. The "card" objects it hands out are second SoundCoreObjects on the same
+    /// endpoints, as MixerPage creates: what they read and change is the device's.
     /// </summary>
     internal static class StandInCard
     {
@@ -24,7 +23,7 @@ namespace Meltazo.Tests
         }
 
         /// <summary>A MeltazoControl bound to the stand-in card's playback and recording endpoints.</summary>
-        public static MeltazoControl Bind(out SoundCoreMgrClass APlaybackCard, out SoundCoreMgrClass ARecordingCard)
+        public static MeltazoControl Bind(out SoundCoreObject APlaybackCard, out SoundCoreObject ARecordingCard)
         {
             SoundCoreMgrClass.ResetDevices();
             MeltazoControl malCtrl = new MeltazoControl();
@@ -32,18 +31,9 @@ namespace Meltazo.Tests
             Assert.Equal(MalCtrlInitResult.Success, malCtrl.BindRecordingEndpoint(MalLgcyLib.GetMeltazoCLSID(RecordingEndpointID), RecordingEndpointID));
             malCtrl.SelectPlaybackEndpoint(PlaybackEndpointID);
             malCtrl.SelectRecordingEndpoint(RecordingEndpointID);
-            APlaybackCard = Card(PlaybackEndpointID);
-            ARecordingCard = Card(RecordingEndpointID);
+            APlaybackCard = new SoundCoreObject(MalLgcyLib.GetMeltazoCLSID(PlaybackEndpointID), PlaybackEndpointID);
+            ARecordingCard = new SoundCoreObject(MalLgcyLib.GetMeltazoCLSID(RecordingEndpointID), RecordingEndpointID);
             return malCtrl;
-        }
-
-        private static SoundCoreMgrClass Card(string AEndpointID)
-        {
-            SoundCoreMgrClass card = new SoundCoreMgrClass();
-            _stHardwareInfo info = new _stHardwareInfo { infoType = _etHardwareInfoType.hwEndpointId, info = new _utInfo { endpointId = new ushort[260] } };
-            Array.Copy(Array.ConvertAll(AEndpointID.ToCharArray(), c => (ushort)c), info.info.endpointId, AEndpointID.Length);
-            card.BindHardware(ref info);
-            return card;
         }
     }
 }
