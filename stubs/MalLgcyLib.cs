@@ -21,6 +21,8 @@ namespace Meltazo
         private static string LastEndpointsFile =>
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MalLgcyLib", "LastEndpoints.txt");
 
+        private static readonly Dictionary<string, Remembered> LastEndpoints = ReadLastEndpoints();
+
         private static Dictionary<string, Remembered> ReadLastEndpoints()
         {
             Dictionary<string, Remembered> all = new Dictionary<string, Remembered>();
@@ -43,9 +45,8 @@ namespace Meltazo
 
         internal static void Remember(string AAppID, MeltazoLegacy.Endpoint AEndpoint)
         {
-            Dictionary<string, Remembered> all = ReadLastEndpoints();
-            if (!all.TryGetValue(AAppID, out Remembered last))
-                all[AAppID] = last = new Remembered();
+            if (!LastEndpoints.TryGetValue(AAppID, out Remembered last))
+                LastEndpoints[AAppID] = last = new Remembered();
             if (AEndpoint.Flow == MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render)
                 last.Playback = AEndpoint.ID;
             else
@@ -53,7 +54,7 @@ namespace Meltazo
             last.Adapter = AEndpoint.Adapter;
             Directory.CreateDirectory(Path.GetDirectoryName(LastEndpointsFile));
             List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, Remembered> app in all)
+            foreach (KeyValuePair<string, Remembered> app in LastEndpoints)
                 lines.Add(string.Join("\t", app.Key, app.Value.Playback, app.Value.Recording, app.Value.Adapter));
             File.WriteAllLines(LastEndpointsFile, lines);
         }
@@ -96,7 +97,7 @@ namespace Meltazo
 
         public static bool GetLastEndpointID(string AAppID, ref string APlaybackEndpointID, ref string ARecordingEndpointID, ref string AAdapterName)
         {
-            if (!ReadLastEndpoints().TryGetValue(AAppID, out Remembered last) || last.Playback == "")
+            if (!LastEndpoints.TryGetValue(AAppID, out Remembered last) || last.Playback == "")
                 return false;
             APlaybackEndpointID = last.Playback;
             ARecordingEndpointID = last.Recording;
