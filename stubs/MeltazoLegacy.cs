@@ -127,6 +127,10 @@ namespace Meltazo
         private static long NextHandle = 0x1000;
         internal static string MonitoredInput = "", MonitoringOutput = "";
 
+        /// <summary>The capture endpoint of an adapter, or null.</summary>
+        internal static Endpoint CaptureOf(string AAdapter) =>
+            Endpoints.Find(e => e.Adapter == AAdapter && e.Flow == CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Capture);
+
         /// <summary>The endpoint of an id, which ends at its first NUL when it comes from a fixed-size buffer.</summary>
         internal static Endpoint Find(string AEndpointID)
         {
@@ -383,7 +387,7 @@ namespace Meltazo
         public static CTAUDENDPOINTRESULT CSCTGetNameOfConnectorOfMonitoringControl(IntPtr AHandle, ref string AName)
         {
             if (!Handles.TryGetValue(AHandle, out Handle h)) return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_InvalidArg;
-            AName = Endpoints.Find(e => e.Adapter == h.Endpoint.Adapter && e.Flow == CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Capture)?.Name ?? h.Endpoint.Name;
+            AName = CaptureOf(h.Endpoint.Adapter)?.Name ?? h.Endpoint.Name;
             return CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 

@@ -291,7 +291,7 @@ namespace CTSoundCore
             int index = Marshal.ReadInt32(AData.paramData);
             if (index < 0 || index > 1)
                 throw new COMException("No more items", E_FAIL);
-            string capture = MeltazoLegacy.Endpoints.Find(e => e.Adapter == MeltazoLegacy.Find(endpointId)?.Adapter && IsCaptureEndpoint(e.ID))?.ID ?? "";
+            string capture = MeltazoLegacy.CaptureOf(MeltazoLegacy.Find(endpointId)?.Adapter)?.ID ?? "";
             int charSize = ((int)AData.paramSize - 8) / (32 + 260);
             Encoding encoding = charSize == 1 ? Encoding.ASCII : Encoding.Unicode;
             byte[] item = new byte[AData.paramSize - 4];
