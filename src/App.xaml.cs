@@ -20,12 +20,12 @@ namespace Meltazo
             ProductInfo.LoadProductInfo();
             if (e.Args.Contains("/r") && Meltazo.MainWindow.CheckDoNotRunAtStartupFromRegistry() == "1")
             {
-                StartupUri = null;
                 Shutdown();
                 return;
             }
 
             base.OnStartup(e);
+            new Meltazo.MainWindow().Show();
             CreateTrayIcon();
         }
 
