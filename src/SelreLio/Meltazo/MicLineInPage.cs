@@ -836,7 +836,7 @@ namespace Meltazo
 							if ((uint) VIPInputSourceInfoList[ii].source == CurrentMicVIPSource)
 							{
 								string VIPInputSourceID = new string(VIPInputSourceInfoList[ii].deviceId);
-								int Idx = VIPInputSourceID.IndexOf("\0");
+								int Idx = VIPInputSourceID.IndexOf('\0');
 								if (Idx > 0)
 									CurrentRecordingEndptID = VIPInputSourceID.Substring(0, Idx);
 								else
