@@ -67,7 +67,8 @@ namespace Meltazo
         public void SetDialogPlusEnable(bool AEnable) { SetEnable(THXEffectControl.THXEffectMode.THXEffectDialogPlus, AEnable); }
 
         public void SetSurroundLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectSurround, ALevel); }
-        public void SetSimpleSurroundLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectSimpleSurround, ALevel); }
+        // The surround preview shows the level of the mode last set, CMSS or Stereo
+        public void SetSimpleSurroundLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectSurround, ALevel); SetLevel(THXEffectControl.THXEffectMode.THXEffectSimpleSurround, ALevel); }
         public void SetCrystalizerLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectCrystalizer, ALevel); }
         public void SetXbassLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectBass, ALevel); }
         public void SetSmartVolumeLevel(double ALevel) { SetLevel(THXEffectControl.THXEffectMode.THXEffectSmartVolume, ALevel); }
