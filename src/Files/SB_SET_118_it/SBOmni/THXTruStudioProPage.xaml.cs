@@ -358,6 +358,8 @@ namespace Meltazo {
                     }
                     break;
             }
+            // the preview shows the level of the active mode, CMSS or Stereo
+            this.rbtnTHXSurroundMode_Checked(this, null);
         }
 
         private void UpdateCrystalizer() {
