@@ -40,31 +40,28 @@ typedef struct
 #define FUNC_HKWNDABOUTBOX_SHOWABOUTBOX 3
 
 /* Appends a line of text to the box's text, when there is any. */
-static void AddLine(wchar_t **AText, size_t *ALength, const wchar_t *ALine)
+static void AddLine(wchar_t **AText, const wchar_t *ALine)
 {
-    size_t Length;
+    size_t Length = (*AText != NULL) ? wcslen(*AText) : 0;
     wchar_t *Text;
     if (ALine == NULL || ALine[0] == L'\0') return;
-    Length = *ALength + wcslen(ALine) + 2;
-    Text = (wchar_t *)realloc(*AText, (Length + 1) * sizeof(wchar_t));
+    Text = (wchar_t *)realloc(*AText, (Length + 2 + wcslen(ALine) + 1) * sizeof(wchar_t));
     if (Text == NULL) return;
-    Text[*ALength] = L'\0';
-    if (*ALength > 0) wcscat(Text, L"\r\n");
+    Text[Length] = L'\0';
+    if (Length > 0) wcscat(Text, L"\r\n");
     wcscat(Text, ALine);
     *AText = Text;
-    *ALength = wcslen(Text);
 }
 
 static void ShowAboutBox(const HKWNDABOUTBOX_SHOWABOUTBOX_STRUCT *AAbout)
 {
     wchar_t *Text = NULL;
-    size_t Length = 0;
     INT32 i;
-    AddLine(&Text, &Length, AAbout->szString_ClientTitle);
-    AddLine(&Text, &Length, AAbout->szString_Version);
-    AddLine(&Text, &Length, AAbout->szString_ClientCopyright);
+    AddLine(&Text, AAbout->szString_ClientTitle);
+    AddLine(&Text, AAbout->szString_Version);
+    AddLine(&Text, AAbout->szString_ClientCopyright);
     for (i = 0; i < AAbout->nNoOfCredits && AAbout->pCredits != NULL; i++)
-        AddLine(&Text, &Length, AAbout->pCredits[i].szString_Credits);
+        AddLine(&Text, AAbout->pCredits[i].szString_Credits);
     MessageBoxW(AAbout->pParent, Text != NULL ? Text : L"", AAbout->szString_ClientTitle, MB_OK | MB_ICONINFORMATION);
     free(Text);
 }
