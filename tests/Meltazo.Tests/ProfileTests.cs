@@ -114,6 +114,9 @@ namespace Meltazo.Tests
             AssertPrompts(() => Profiles.ImportProfile(file));
             File.WriteAllText(file, text.Replace("<version>2.0", "<version>3.0"));
             AssertPrompts(() => Profiles.ImportProfile(file));
+            // A PCI card's profile on this USB device, whose ID has no subsystem part to leave out
+            File.WriteAllText(file, text.Replace(HardwareID, "PCI\\VEN_1102&amp;DEV_0012&amp;SUBSYS_00441102"));
+            AssertPrompts(() => Profiles.ImportProfile(file));
             Assert.Equal(2, Profiles.GetProfileList().Count);
         }
 

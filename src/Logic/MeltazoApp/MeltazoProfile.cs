@@ -969,8 +969,8 @@ namespace Meltazo
                 return (ADeviceID.ToUpper()==CurrentHardwareID.ToUpper());
             else if( (ADeviceID.StartsWith("HDAUDIO"))||(ADeviceID.StartsWith("PCI")) ) // For HDAudio/PCI device IDs the subsystem part is left out of the comparison
             {
-                string DevicePCIID    = ADeviceID.Remove(ADeviceID.LastIndexOf("SUBSYS_"));
-                string ProfilePCIID = CurrentHardwareID.Remove(CurrentHardwareID.LastIndexOf("SUBSYS_"));
+                string DevicePCIID    = ADeviceID.Contains("SUBSYS_") ? ADeviceID.Remove(ADeviceID.LastIndexOf("SUBSYS_")) : ADeviceID;
+                string ProfilePCIID = CurrentHardwareID.Contains("SUBSYS_") ? CurrentHardwareID.Remove(CurrentHardwareID.LastIndexOf("SUBSYS_")) : CurrentHardwareID;
                 return (DevicePCIID.ToUpper()==ProfilePCIID.ToUpper());
             }
 
