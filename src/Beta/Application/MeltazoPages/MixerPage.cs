@@ -1114,6 +1114,8 @@ namespace Meltazo
                     else
                         UninitializeSoundcoreObject();
                 }
+                else
+                    UninitializeSoundcoreObject();
             }
 
             return ret;
@@ -1341,7 +1343,7 @@ namespace Meltazo
             else
             {
                 // Input only
-                UpdateAudioEndpointMonitoringStatus();
+                this.Dispatcher.BeginInvoke(new Action(UpdateAudioEndpointMonitoringStatus));
             }
 
             return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
