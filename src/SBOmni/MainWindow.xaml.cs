@@ -1811,10 +1811,10 @@ namespace Meltazo
 
             if (playbackVolChanged)
             {
-                Boolean Mute = false;
-                if (CTAudLib.UpdateWindowsPlaybackEndptID(ID, ref Mute))
+                Boolean VolumeFollowed = false;
+                if (CTAudLib.UpdateWindowsPlaybackEndptID(ID, ref VolumeFollowed))
                 {
-                    UpdateMasterVolumeControls(Mute);
+                    UpdateMasterVolumeControls(VolumeFollowed);
                 }
             }
 
