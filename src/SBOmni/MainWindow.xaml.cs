@@ -2312,6 +2312,7 @@ namespace Meltazo
                 MiniSelectionPage.ResetPage();
             }
 
+            MainToMiniview.Completed -= OnAnimationToMiniViewCompleted;
             MainToMiniview.Completed += OnAnimationToMiniViewCompleted;
             MainToMiniview.Begin();
         }
@@ -2320,6 +2321,7 @@ namespace Meltazo
         {
             Storyboard MiniviewToMainview = (Storyboard)this.FindResource("MiniviewToMain");
 
+            MiniviewToMainview.Completed -= OnAnimationToMainViewCompleted;
             MiniviewToMainview.Completed += OnAnimationToMainViewCompleted;
 
             if (MiniSelectionPage != null)
