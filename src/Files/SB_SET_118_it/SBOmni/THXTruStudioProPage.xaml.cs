@@ -514,6 +514,10 @@ namespace Meltazo {
                     catch {
                         return;
                     }
+                    if ((this.winCTMPlayer == null)) {
+                        this.btnTHXPlay.IsEnabled = true;
+                        return;
+                    }
                 }
                 try {
                     this.winCTMPlayer.UpdatePosition();
