@@ -737,7 +737,7 @@ namespace Meltazo {
                     bool bValue;
                     if (this.MalCtrl.GetParamBool(MeltazoControlID.THXSimpleSurroundEnable, out bValue)) {
                         if ((bValue != this.ckboxTHXSurround.IsChecked)) {
-                            this.MalCtrl.SetParamBool(MeltazoControlID.THXSimpleSurroundEnable, (this.rbtnTHXSurroundStereo.IsChecked.GetValueOrDefault() && this.rbtnTHXSurroundStereo.IsChecked.HasValue));
+                            this.MalCtrl.SetParamBool(MeltazoControlID.THXSimpleSurroundEnable, (this.ckboxTHXSurround.IsChecked.GetValueOrDefault() && this.ckboxTHXSurround.IsChecked.HasValue));
                         }
                     }
                 }
