@@ -441,7 +441,7 @@ namespace Meltazo
         public static bool UpdateBattery(CTBattery ABattery)
         {
             stBatteryInfo Info = new stBatteryInfo();
-            if (!HasBatterySupport() || !MalCtrl.GetBatteryInfo(MeltazoControlID.BatteryInfo, ref Info))
+            if (!HasBatterySupport() || MalCtrl == null || !MalCtrl.GetBatteryInfo(MeltazoControlID.BatteryInfo, ref Info))
                 return false;
 
             uint Value;
