@@ -50,7 +50,8 @@ namespace Meltazo
 			if (ofd.ShowDialog() == true)
 			{
 				string AvatarFile = Path.Combine(UserAvatarFolder, Path.GetFileName(ofd.FileName));
-				File.Copy(ofd.FileName, AvatarFile, true);
+				if (!string.Equals(Path.GetFullPath(ofd.FileName), Path.GetFullPath(AvatarFile), StringComparison.OrdinalIgnoreCase))
+					File.Copy(ofd.FileName, AvatarFile, true);
 				if (!lboxAvatar.Items.Contains(AvatarFile))
 					lboxAvatar.Items.Add(AvatarFile);
 				lboxAvatar.SelectedItem = AvatarFile;
