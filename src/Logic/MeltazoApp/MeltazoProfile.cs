@@ -915,9 +915,9 @@ namespace Meltazo
 								
                                        reader.ReadString();
                                    }
-                                   else if(reader.ReadString()!="")
+                                   else
                                    {
-                                       AHashList.Add(param, reader.ToString());
+                                       AHashList[param] = reader.ReadString();
                                    }
                                    break;
                                case XmlNodeType.EndElement:
