@@ -979,7 +979,8 @@ namespace Meltazo
 
         private bool CheckVersionCompatiblity(string AVersion)
         {
-            Version FileVersion   = new Version(AVersion);
+            Version FileVersion;
+            if(!Version.TryParse(AVersion, out FileVersion)) return false;
             Version CurrentVersion= new Version(CurrentXMLVersion);
             return (CurrentVersion>=FileVersion);
         }
