@@ -616,8 +616,10 @@ namespace Meltazo
 
             if(!HasInitialize) return result;
 
+            string CurrentAvatar = Avatar;
             if(CheckDuplicatedProfileName(AName))
             {
+                Avatar = CurrentAvatar; // overwriting the current profile deletes it, which clears the avatar
                 if(!Directory.Exists(ProfileSaveFolder))
                     Directory.CreateDirectory(ProfileSaveFolder);
 	
