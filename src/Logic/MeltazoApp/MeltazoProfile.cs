@@ -765,7 +765,8 @@ namespace Meltazo
         {
             if(!HasInitialize) return;
 
-            SaveProfileToXML(AFilename, Path.GetFileNameWithoutExtension(AFilename), true);
+            if(!SaveProfileToXML(AFilename, Path.GetFileNameWithoutExtension(AFilename), true))
+                ShowProfileMessage(MeltazoUtil.GetResourceString("resStrErrProfileExport"), false);
         }
 
 
