@@ -1498,7 +1498,7 @@ namespace Meltazo
 		{
 			if (MessageBox.Show(String.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"), cboxMicEqualizer.Text), App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 			{
-				if (MalCtrl.RemovePreset(MeltazoControlID.MicEqRemovePreset, cboxMicEqualizer.SelectedIndex+1))
+				if (MalCtrl.RemovePreset(MeltazoControlID.MicEqRemovePreset, (int)(cboxMicEqualizer.SelectedItem as ComboBoxItem).Tag))
 				{
 					InitializeMicEqualizerPreset();
 				}
