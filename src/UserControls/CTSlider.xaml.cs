@@ -19,7 +19,7 @@ namespace Meltazo
          {
             try
             {
-               double offset = (System.Convert.ToDouble(values[0]) >= (System.Convert.ToDouble(values[2]) - System.Convert.ToDouble(values[1])) / 2) ? 1.0d : 0.0d;
+               double offset = (System.Convert.ToDouble(values[0]) >= System.Convert.ToDouble(values[1]) + (System.Convert.ToDouble(values[2]) - System.Convert.ToDouble(values[1])) / 2) ? 1.0d : 0.0d;
                MarginThickness.Left = (System.Convert.ToDouble(values[0]) - System.Convert.ToDouble(values[1])) / (System.Convert.ToDouble(values[2]) - System.Convert.ToDouble(values[1])) * (System.Convert.ToDouble(values[3]) - ButtonWidth * 2) - System.Convert.ToDouble(values[4]) / 2 + ButtonWidth + offset;
                MarginThickness.Top = 25.0d;
                MarginThickness.Right = 0.0d;
