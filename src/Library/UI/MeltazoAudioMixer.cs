@@ -374,6 +374,7 @@ namespace Meltazo
                 MixerCtrlData MixerCtrl = MixerCtrlDataList[i];
                 if ((MixerCtrl.EndpointID == AAudEndpointID) && (MixerCtrl.CtrlDataType == MixerCtrlDataType.MasterVolumeCtrl))
                 {
+                    MeltazoLegacy.CSCTUnregisterVolumeCallback(MixerCtrl.CallbackHandle);
                     MixerCtrlDataList.RemoveAt(i);
                 }
             }
