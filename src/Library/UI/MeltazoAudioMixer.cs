@@ -356,9 +356,11 @@ namespace Meltazo
                     // Only add the endpoint that is associted with current audio library
                     if (AudEndpoint.lpwszAudioAdapterFriendlyName == ACurrentAdapterName || MeltazoUtil.CheckIfAssociatedDevice(AudEndpoint.lpwszID))
                     {
+                        bUpdateUI = true;
                         episCTMixerControl = InitializeMasterVolumeControl(AudEndpoint,
                             (AudEndpoint.dataflowAudEndpoint == MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render) ? CTMixerControl.CTMixerControlType.CTMixerPlayback :
                                                                           CTMixerControl.CTMixerControlType.CTMixerRecording);
+                        bUpdateUI = false;
                     }
                     MeltazoLegacy.CSCTReleaseAudioEndpoint(ref AudEndpoint);
                 }
