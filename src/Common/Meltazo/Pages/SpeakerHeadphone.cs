@@ -702,8 +702,8 @@ namespace Meltazo {
                     IsCMSSEnable = false;
                     try {
                         MalCtrl.SetParamBool(MeltazoControlID.THXSurroundEnable, true);
-                        TempPauseProfileUpdateForTHXSurround(true);
                     } catch { };
+                    TempPauseProfileUpdateForTHXSurround(true);
                 }
             }
         }
