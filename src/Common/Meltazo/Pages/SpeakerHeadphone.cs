@@ -660,7 +660,6 @@ namespace Meltazo {
                     } else
                         CMSSValue = 1;
                 } catch {
-                    IsCMSSDisable = false;
                     CMSSValue = 1;
                 }
             } else {
