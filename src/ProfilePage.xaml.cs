@@ -142,6 +142,7 @@ namespace Meltazo
 				}
 				catch
 				{
+					imgProfileAvatar.Source = MeltazoUtil.GetResourceImageBrush("ImageAvatarDefault");
 				}
 			}
 			else
