@@ -1487,6 +1487,7 @@ namespace Meltazo
             try
             {
                 APinConfig.Sequence = (PinSequence)var;
+                if (!Enum.IsDefined(APinConfig.Sequence)) throw new InvalidCastException(); // a cast never throws: the value must be one of the enum's
             }
             catch
             {
@@ -1497,6 +1498,7 @@ namespace Meltazo
             try
             {
                 APinConfig.DefAssociation = (PinAssociation)var;
+                if (!Enum.IsDefined(APinConfig.DefAssociation)) throw new InvalidCastException();
             }
             catch
             {
@@ -1518,6 +1520,7 @@ namespace Meltazo
             try
             {
                 APinConfig.Location1 = (PinLocation03)var;
+                if (!Enum.IsDefined(APinConfig.Location1)) throw new InvalidCastException();
             }
             catch
             {
