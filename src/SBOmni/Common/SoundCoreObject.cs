@@ -1326,6 +1326,7 @@ namespace Meltazo
             if (!bIsInitialized)
                 return false;
 
+            bool bSuccessful = false;
             _stParam scParamID = NewParamID(AID);
             _PARAM_DATA scParamData = new _PARAM_DATA();
             scParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileData));
@@ -1341,10 +1342,11 @@ namespace Meltazo
 
                 AProfileData.ProfileEfx = scProfileData.ProfileEfx;
                 AProfileData.bIsValid = scProfileData.bIsValid;
+                bSuccessful = true;
             }
 
             Marshal.FreeHGlobal(scParamData.paramData);
-            return true;
+            return bSuccessful;
         }
 
         public bool GetProfileInfo(MeltazoControlID AID, ref stProfileInfo AProfileInfo)
