@@ -1442,6 +1442,7 @@ namespace Meltazo
             if (!bIsInitialized)
                 return false;
 
+            bool bSuccessful = false;
             _stParam scParamID = NewParamID(AID);
             _PARAM_DATA scParamData = new _PARAM_DATA();
             scParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileName));
@@ -1454,10 +1455,11 @@ namespace Meltazo
                 AProfileName = (stProfileName)Marshal.PtrToStructure(scParamData.paramData, typeof(stProfileName));
 
                 Util.PrintDebug("Profile Name: Index " + AProfileName.index.ToString() + " / Name " + AProfileName.ProfileName.ToString());
+                bSuccessful = true;
             }
 
             Marshal.FreeHGlobal(scParamData.paramData);
-            return true;
+            return bSuccessful;
         }
 
         public bool GetProfileAvatarID(MeltazoControlID AID, ref stProfileAvatarID AProfileAvatarID)
