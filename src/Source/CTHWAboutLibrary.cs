@@ -160,6 +160,8 @@ namespace Meltazo
             {
             }
 
+            for (int i = 0; i < stAbt.nNoOfCredits; i++) // the strings that StructureToPtr allocated
+                Marshal.DestroyStructure(IntPtr.Add(stAbt.pCredits, i * Marshal.SizeOf(typeof(HKWNDABOUTBOX_CREDITS_STRUCT))), typeof(HKWNDABOUTBOX_CREDITS_STRUCT));
             Marshal.FreeHGlobal(stAbt.pCredits);            
         }
 
