@@ -63,7 +63,7 @@ namespace Meltazo
             bool Playing = AEventType == MalCTMediaPlayerEventType.PlaybackStarted;
             if (Playing) CTSingleMediaPlayerMgr.GetCTMediaPlayerWindow().Show();
             btnPlay.IsEnabled = !Playing;
-            btnStop.IsEnabled = Playing;
+            btnStop.IsEnabled = Playing || AEventType == MalCTMediaPlayerEventType.PlaybackPaused; // paused, the player is still active
         }
     }
 }
