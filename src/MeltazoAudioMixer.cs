@@ -562,8 +562,8 @@ namespace Meltazo
                     if (MixerCtrl.EndpointID == VolumeProcData.lpcwszAudEndpointID)
                     {
                         bUpdateUI = true;
-                        MixerCtrl.MixerSlider.MasterVolume = (double)VolumeProcData.flMasterVolume;
-                        MixerCtrl.MixerSlider.IsMute = (bool)VolumeProcData.fMuted;
+                        MixerCtrl.MixerSlider.MasterVolume = VolumeProcData.flMasterVolume;
+                        MixerCtrl.MixerSlider.IsMute = VolumeProcData.fMuted;
                         bUpdateUI = false;
 
                         break;

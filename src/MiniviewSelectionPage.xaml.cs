@@ -70,7 +70,7 @@ namespace Meltazo
 
         public void ResetPage()
         {
-            if (!(bool)GetFirstTimeProperty(this))
+            if (!GetFirstTimeProperty(this))
             {
                 DefaultToSelect();
                 RefreshSelection();
@@ -380,7 +380,7 @@ namespace Meltazo
 
         private void BtnMiniMic_Click(object sender, RoutedEventArgs e)
         {
-            if ((bool) GetBackToMainProperty(this) && currentId == MiniviewFeaturesId.MicSetting)
+            if (GetBackToMainProperty(this) && currentId == MiniviewFeaturesId.MicSetting)
             {
                 MiniMicPage.Refresh();
 

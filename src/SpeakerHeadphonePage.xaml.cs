@@ -295,8 +295,8 @@ namespace Meltazo {
 						gridOptSpk.Visibility = Visibility.Visible;
 						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, ctConsts.CT_SPEAKER_FRONT_CENTER, ckboxOptSpkCenter);
 						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, ctConsts.CT_SPEAKER_SUB, ckboxOptSpkSub);
-						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, (uint)ctConsts.CT_SPEAKER_SIDE_LEFT | (uint)ctConsts.CT_SPEAKER_SIDE_RIGHT, ckboxOptSpkSide);
-						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, (uint)ctConsts.CT_SPEAKER_REAR_LEFT | (uint)ctConsts.CT_SPEAKER_REAR_RIGHT, ckboxOptSpkRear);
+						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, ctConsts.CT_SPEAKER_SIDE_LEFT | ctConsts.CT_SPEAKER_SIDE_RIGHT, ckboxOptSpkSide);
+						CheckPhysicalSpeaker(uMaxPhySpkConfig, uPhySpkConfig, ctConsts.CT_SPEAKER_REAR_LEFT | ctConsts.CT_SPEAKER_REAR_RIGHT, ckboxOptSpkRear);
 						if (bPseudo71)
 							ckboxOptSpkRear.Content = MeltazoUtil.GetResourceString("resStrSideRearPair");
 						else

@@ -238,7 +238,7 @@ namespace Meltazo
             if (bCrystalValid)
             {
                 malCtrl.SetParamBool(MeltazoControlID.THXCrystalEnable, (ChkBxTHXLightFeature.IsChecked == true));
-                malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((CTSlider)CTSliderTHXLightFeature).Value);
+                malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, CTSliderTHXLightFeature.Value);
             }
         }
 
@@ -295,16 +295,15 @@ namespace Meltazo
 
         private void CTSliderTHXLightFeature_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, ((CTSlider)CTSliderTHXLightFeature).Value);
+            malCtrl.SetParamDouble(MeltazoControlID.THXCrystalValue, CTSliderTHXLightFeature.Value);
             double normalizedVal = GetNormalizedValue(CTSliderTHXLightFeature.Value, CTSliderTHXLightFeature.MinValue, CTSliderTHXLightFeature.MaxValue);
             ApolloEightEffectControl.SetSliderValEffectProperty(ApEffect, normalizedVal);
         }
 
         private double GetNormalizedValue(double oriVal, double minVal, double maxVal)
         {
-            double scale = (double)((double)100/(double)(maxVal - minVal));
-            double normalizedVal = (double)((double)(oriVal - minVal) * scale);
-            return normalizedVal;
+            double scale = 100 / (maxVal - minVal);
+            return (oriVal - minVal) * scale;
         }
 
         private void SetCurrentSpeakerConfig()

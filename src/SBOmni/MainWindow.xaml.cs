@@ -258,7 +258,7 @@ namespace Meltazo
             ProductInfo.SetApplicationVariables();
             DefineUIGeneration();
 
-            mainWindowPtr = new WindowInteropHelper((Window)this).Handle;
+            mainWindowPtr = new WindowInteropHelper(this).Handle;
             mainWindowSrc = HwndSource.FromHwnd(mainWindowPtr);
 
             //*** Main Title ***
@@ -1251,7 +1251,7 @@ namespace Meltazo
             {
                 IsPageAnimating = false;
                 Storyboard ShowStoryboard = (Storyboard)this.Resources["ZoomFadeStoryboard"];
-                ShowStoryboard.Begin((FrameworkElement)this);
+                ShowStoryboard.Begin(this);
             }
         }
 
@@ -1579,7 +1579,7 @@ namespace Meltazo
 
                 this.gridTransition.Background = new VisualBrush(MeltazoPageList[IDFrom]);
                 Storyboard HideStoryboard = (Storyboard)this.Resources["HideMainFrameStoryboard"];
-                HideStoryboard.Begin((FrameworkElement)this);
+                HideStoryboard.Begin(this);
             }
             else MainFrame.Navigate(GetMeltazoPage(CurrentPageID, false));
         }

@@ -218,7 +218,7 @@ namespace Meltazo
                     scEventMonitor = new EventMonitor();
                     scEventMonitor.CallbackHandler += evtCallbackHandler;
                     scIEventNotify = (CTSoundCore.IEventNotify)scMgr; // Retrieve an interface to components which can broadcast events
-                    scIEventNotify.RegisterEventCallback(0xFF, (CTSoundCore.ICallback)scEventMonitor);
+                    scIEventNotify.RegisterEventCallback(0xFF, scEventMonitor);
                 }
                 catch
                 {
