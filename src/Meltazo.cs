@@ -77,7 +77,7 @@ namespace Meltazo
 
     #endregion
 
-    #region epublic enumerated types
+    #region public enumerated types
 
     public enum etPresetVoiceFX
     {

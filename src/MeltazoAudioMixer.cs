@@ -214,9 +214,9 @@ namespace Meltazo
                 IntPtr[] HandleArray = new IntPtr[collectionCTHandle.dwCount];
                 Marshal.Copy(collectionCTHandle.pHandleArray, HandleArray, 0, (int)collectionCTHandle.dwCount);
 
-                for (int MonItor = 0; MonItor < HandleArray.Length; ++MonItor)
+                for (int index = 0; index < HandleArray.Length; ++index)
                 {
-                    InitializeAudioMonitoringControl(HandleArray[MonItor], AEndpointID, CTMixerControl.CTMixerControlType.CTMixerOutVolOfAudioInput);
+                    InitializeAudioMonitoringControl(HandleArray[index], AEndpointID, CTMixerControl.CTMixerControlType.CTMixerOutVolOfAudioInput);
                 }
             }
             else
@@ -334,7 +334,7 @@ namespace Meltazo
         //public /////////////////////////////////////////////
         public CTMixerControl AddMasterVolumeMixerControl(string AAudEndpointID, string ACurrentAdapterName)
         {
-            CTMixerControl episCTMixerControl = null;
+            CTMixerControl NewMixerControl = null;
             bool bFound = false;
             for (int index = 0; index < MixerCtrlDataList.Count; ++index)
             {
@@ -357,7 +357,7 @@ namespace Meltazo
                     if (AudEndpoint.lpwszAudioAdapterFriendlyName == ACurrentAdapterName || MeltazoUtil.CheckIfAssociatedDevice(AudEndpoint.lpwszID))
                     {
                         bUpdateUI = true;
-                        episCTMixerControl = InitializeMasterVolumeControl(AudEndpoint,
+                        NewMixerControl = InitializeMasterVolumeControl(AudEndpoint,
                             (AudEndpoint.dataflowAudEndpoint == MeltazoLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_Render) ? CTMixerControl.CTMixerControlType.CTMixerPlayback :
                                                                           CTMixerControl.CTMixerControlType.CTMixerRecording);
                         bUpdateUI = false;
@@ -366,7 +366,7 @@ namespace Meltazo
                 }
             }
 
-            return episCTMixerControl;
+            return NewMixerControl;
         }
 
         public void RemoveMasterVolumeMixerControl(string AAudEndpointID)

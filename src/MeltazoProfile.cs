@@ -20,7 +20,7 @@ namespace Meltazo
         private string CurrentEndpointID;
         private string ProfileSaveFolder;
         private string ProfileFactoryFolder;
-        private List<NorvoniaProfileInfo> MeltazoProfileList;
+        private List<MeltazoProfileInfo> MeltazoProfileList;
 
         private bool HasModified        = false;
 
@@ -174,7 +174,7 @@ namespace Meltazo
             else
                 ProfileFactoryFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "profile");
 
-            MeltazoProfileList= new List<NorvoniaProfileInfo>();
+            MeltazoProfileList= new List<MeltazoProfileInfo>();
         }
 
         public void PauseUpdateForTHXSurround(bool AEnable)
@@ -222,7 +222,7 @@ namespace Meltazo
         }
 
         ///////////////////////////////////////////////////////////////////////////////////////////
-        /// Majorcal Profile: setting update
+        /// Meltazo Profile: setting update
         ///////////////////////////////////////////////////////////////////////////////////////////
         public void CheckModified(MeltazoControlID AID)
         {
@@ -328,9 +328,9 @@ namespace Meltazo
             {
                 _CurrentProfileFullName = "";
                 HasModified = true; // Don't move to CurrentProfileFullName
-                string Strtemp = "";
-                if(CurrentHardwareID != "") Strtemp = MeltazoUtil.GetCurrentUserRegistryKey(GetRegistryProfileKey(), "Avatar", "");
-                SetAvatar(Strtemp);
+                string StoredAvatar = "";
+                if(CurrentHardwareID != "") StoredAvatar = MeltazoUtil.GetCurrentUserRegistryKey(GetRegistryProfileKey(), "Avatar", "");
+                SetAvatar(StoredAvatar);
             }
 
             CallMeltazoProfileStatusChanged(MeltazoProfileStatusID.ProfileChanged);
@@ -392,19 +392,19 @@ namespace Meltazo
         ///////////////////////////////////////////////////////////////////////////////////////////
         /// To compare two profiles
         ///////////////////////////////////////////////////////////////////////////////////////////
-        private int ProfileComparisonFunction(NorvoniaProfileInfo p1, NorvoniaProfileInfo p2) 
+        private int ProfileComparisonFunction(MeltazoProfileInfo p1, MeltazoProfileInfo p2) 
         {
             if(p1.ProfileType == p2.ProfileType)
                 return p1.DisplayName.CompareTo(p2.DisplayName);
-            else if(p1.ProfileType == NorvoniaProfileType.ProfileTypeStandard)
+            else if(p1.ProfileType == MeltazoProfileType.ProfileTypeStandard)
                 return -1;
             else return 1;
         }
 
         ///////////////////////////////////////////////////////////////////////////////////////////
-        /// To fill NorvoniaProfileInfo to the right order of list
+        /// To fill MeltazoProfileInfo to the right order of list
         ///////////////////////////////////////////////////////////////////////////////////////////
-        private void InsertProfileToProfileList(List<NorvoniaProfileInfo> AProfileList, NorvoniaProfileInfo AProfileInfo)
+        private void InsertProfileToProfileList(List<MeltazoProfileInfo> AProfileList, MeltazoProfileInfo AProfileInfo)
         {
             int IndexToInsert = AProfileList.Count;
 
@@ -433,7 +433,7 @@ namespace Meltazo
             MeltazoProfileList.Sort(ProfileComparisonFunction);
         }
         
-        public List<NorvoniaProfileInfo> GetProfileList()
+        public List<MeltazoProfileInfo> GetProfileList()
         {
             if(!HasInitialize)
             {
@@ -444,7 +444,7 @@ namespace Meltazo
             return MeltazoProfileList;
         }
 
-        private void LoadProfileList(string AProfileFolder, List<NorvoniaProfileInfo> AList, bool AFactory) 
+        private void LoadProfileList(string AProfileFolder, List<MeltazoProfileInfo> AList, bool AFactory) 
         {
             if(!Directory.Exists(AProfileFolder))
             {
@@ -463,14 +463,14 @@ namespace Meltazo
                         string DisplayName = "";	  
                         if(CheckValidProfileXML(FileList[i], AFactory, false, ref DisplayName)) 
                         {
-                            NorvoniaProfileInfo Info = new NorvoniaProfileInfo();
+                            MeltazoProfileInfo Info = new MeltazoProfileInfo();
 
                             Info.ProfileFileName = FileList[i];
                             Info.DisplayName     = DisplayName;                    
                             if(AFactory)
-                                Info.ProfileType = NorvoniaProfileType.ProfileTypeStandard;
+                                Info.ProfileType = MeltazoProfileType.ProfileTypeStandard;
                             else
-                                Info.ProfileType = NorvoniaProfileType.ProfileTypeCustom;
+                                Info.ProfileType = MeltazoProfileType.ProfileTypeCustom;
 
                             AList.Add(Info);
                         }
@@ -627,11 +627,11 @@ namespace Meltazo
 		
                 if( SaveProfileToXML(strNewXmlFile, AName, false) )
                 {
-                    NorvoniaProfileInfo Info = new NorvoniaProfileInfo();
+                    MeltazoProfileInfo Info = new MeltazoProfileInfo();
 
                     Info.ProfileFileName = strNewXmlFile;
                     Info.DisplayName     = AName;                    
-                    Info.ProfileType = NorvoniaProfileType.ProfileTypeCustom;
+                    Info.ProfileType = MeltazoProfileType.ProfileTypeCustom;
 
                     InsertProfileToProfileList(MeltazoProfileList, Info);
 
@@ -655,7 +655,7 @@ namespace Meltazo
 
             if (AIndex >= 0 && AIndex < MeltazoProfileList.Count)
             {
-                if(MeltazoProfileList[AIndex].ProfileType == NorvoniaProfileType.ProfileTypeStandard)
+                if(MeltazoProfileList[AIndex].ProfileType == MeltazoProfileType.ProfileTypeStandard)
                     return;
                 
                 string DelXmlFile = MeltazoProfileList[AIndex].ProfileFileName;
@@ -720,11 +720,11 @@ namespace Meltazo
 	                File.Copy(AFilename, GuiFullName, true);
                     if(System.IO.File.Exists(GuiFullName))
                     {
-                        NorvoniaProfileInfo Info = new NorvoniaProfileInfo();
+                        MeltazoProfileInfo Info = new MeltazoProfileInfo();
 
                         Info.ProfileFileName = GuiFullName;
                         Info.DisplayName     = DisplayName;                    
-                        Info.ProfileType = NorvoniaProfileType.ProfileTypeCustom;
+                        Info.ProfileType = MeltazoProfileType.ProfileTypeCustom;
 
                         InsertProfileToProfileList(MeltazoProfileList, Info);
 
@@ -740,7 +740,7 @@ namespace Meltazo
 
             for(int i=0; i<MeltazoProfileList.Count; i++)
             {
-                if( (MeltazoProfileList[i].DisplayName.ToLower()==ANewName.ToLower()) && (MeltazoProfileList[i].ProfileType==NorvoniaProfileType.ProfileTypeCustom) )
+                if( (MeltazoProfileList[i].DisplayName.ToLower()==ANewName.ToLower()) && (MeltazoProfileList[i].ProfileType==MeltazoProfileType.ProfileTypeCustom) )
                 {
                     OldIndex = i;
                     break;

@@ -35,7 +35,7 @@ namespace Meltazo
 
 		private bool bUpdateHWProfileUI = false;
 
-		private bool RecordingDevicesMotify = false;
+		private bool RecordingDevicesModified = false;
 
 		private MeltazoLegacy.PFNCTREGISTERVOLUMEPROC MicMasterVolumeCallbackProc;
 		private MeltazoLegacy.PFNCTREGISTERCONTROLCHANGEPROC MicControlChangeCallbackProc;
@@ -90,7 +90,7 @@ namespace Meltazo
 			gridMicLineIn.Visibility = Visibility.Collapsed;
 		}
 
-		#region MeltazoPaget Override Functions
+		#region MeltazoPage Override Functions
 		public override void ResetPage(bool AUpdateNow)
 		{
 			if (AUpdateNow)
@@ -179,12 +179,12 @@ namespace Meltazo
 				case MeltazoControlID.MicVIPSourceSelect:	//After the microphone is selected, the driver will jump to new one, have to update.
 					if (!AUpdateNow)
 					{
-						RecordingDevicesMotify = true;
+						RecordingDevicesModified = true;
 					}
 					else
 					{
 						UpdateRecordingDevices();
-						RecordingDevicesMotify = false;
+						RecordingDevicesModified = false;
 					}
 					break;
 
@@ -213,7 +213,7 @@ namespace Meltazo
 			}
 			else
 			{
-				if (RecordingDevicesMotify)
+				if (RecordingDevicesModified)
 					UpdateFeature(MeltazoGroupID.MicrophoneLineIn, MeltazoControlID.MicVIPSourceSelect, true);
 
 				if (bUpdateHWProfileUI)
@@ -257,7 +257,7 @@ namespace Meltazo
 		{
 			InitializeControls();
 			UpdateControls();
-			RecordingDevicesMotify = false;
+			RecordingDevicesModified = false;
 		}
 
 		private void InitializeControls()
@@ -1565,7 +1565,7 @@ namespace Meltazo
 				RetaskDialog RetaskInputDeviceDlg = new RetaskDialog();
 				RetaskInputDeviceDlg.Owner = Application.Current.MainWindow;
 
-				if (RetaskInputDeviceDlg.ShowGetRestaskID(MalCtrl, out CurrentTaskID))
+				if (RetaskInputDeviceDlg.ShowGetRetaskID(MalCtrl, out CurrentTaskID))
 				{
 					MalCtrl.SetParamInt(MeltazoControlID.MixerMultiplexInput, CurrentTaskID);
 				}

@@ -108,12 +108,12 @@ namespace Meltazo
 			btnProfileDelete.IsEnabled = false;
 
 			// init profile text box and list
-			List<NorvoniaProfileInfo> alist = MalProfileMgr.GetProfileList();
+			List<MeltazoProfileInfo> alist = MalProfileMgr.GetProfileList();
 			for (int i = 0; i < alist.Count; i++)
 			{
 				ComboBoxItem item = new ComboBoxItem();
 				item.Content = alist[i].DisplayName;
-                if (alist[i].ProfileType == NorvoniaProfileType.ProfileTypeStandard)
+                if (alist[i].ProfileType == MeltazoProfileType.ProfileTypeStandard)
                     item.Foreground = MeltazoUtil.GetStandardPresetTextColor();
                 else 
 				    item.Foreground = MeltazoUtil.GetCustomPresetTextColor();

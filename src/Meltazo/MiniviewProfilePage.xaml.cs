@@ -33,7 +33,7 @@ namespace Meltazo
 		{
 			boolUpdateUI = true;
 			LstBxProfile.Items.Clear();
-			foreach (NorvoniaProfileInfo Info in MalProfileMgr.GetProfileList())
+			foreach (MeltazoProfileInfo Info in MalProfileMgr.GetProfileList())
 				LstBxProfile.Items.Add(Info.DisplayName);
 			// Profile indexes start at 1; 0 is the unsaved ("custom") settings
 			LstBxProfile.SelectedIndex = MalProfileMgr.GetProfileIndex() - 1;

@@ -865,7 +865,7 @@ namespace Meltazo
                             if (((MeltazoFeaturesObject)CurrentSelectedListBox.Items[i]).ID == CurrentPageID)
                             {
                                 IsPageSelected = true;
-                                SelectMalcomPage(CurrentPageID);
+                                SelectMeltazoPage(CurrentPageID);
                                 CurrentSelectedListBox.SelectedIndex = i;
                                 break;
                             }
@@ -914,7 +914,7 @@ namespace Meltazo
                         {
                             if (this.listboxDeviceFeatures.Items.Count > 0)
                             {
-                                SelectMalcomPage(((MeltazoFeaturesObject)listboxDeviceFeatures.Items[0]).ID);
+                                SelectMeltazoPage(((MeltazoFeaturesObject)listboxDeviceFeatures.Items[0]).ID);
                                 listboxDeviceFeatures.SelectedIndex = 0;
                                 IsPageSelected = true;
                             }
@@ -938,7 +938,7 @@ namespace Meltazo
                         }
                     }
 
-                    SelectMalcomPage(((MeltazoFeaturesObject)listboxFeatures.Items[SelectedIndex]).ID);
+                    SelectMeltazoPage(((MeltazoFeaturesObject)listboxFeatures.Items[SelectedIndex]).ID);
                     listboxFeatures.SelectedIndex = SelectedIndex;
                 }
             }
@@ -1559,13 +1559,13 @@ namespace Meltazo
             return MeltazoPageList[(int)AID];
         }
 
-        private void SelectMalcomPage(MeltazoFeaturesID AID)
+        private void SelectMeltazoPage(MeltazoFeaturesID AID)
         {
             CurrentPageID = AID;
             MainFrame.Navigate(GetMeltazoPage(CurrentPageID, false));
         }
 
-        private void AnimateToMalcomPage(MeltazoFeaturesID AID)
+        private void AnimateToMeltazoPage(MeltazoFeaturesID AID)
         {
             if (CurrentPageID == AID) return;
 
@@ -1991,7 +1991,7 @@ namespace Meltazo
                 btnSpkSettings.SettingsSelected = (sender == listboxSpkFeatures);
                 btnMicSettings.SettingsSelected = (sender == listboxMicFeatures);
 
-                AnimateToMalcomPage(((MeltazoFeaturesObject)listbox.SelectedItem).ID);
+                AnimateToMeltazoPage(((MeltazoFeaturesObject)listbox.SelectedItem).ID);
             }
         }
 
@@ -1999,7 +1999,7 @@ namespace Meltazo
         {
             if (CurrentMainButton == AMainButton)
             {
-                if (AForceLoadPage) SelectMalcomPage(AMainButton.FeaturesID);
+                if (AForceLoadPage) SelectMeltazoPage(AMainButton.FeaturesID);
                 return;
             }
 
@@ -2021,8 +2021,8 @@ namespace Meltazo
 
                 HideFeaturesListBox(PrevSettingsMainButton);
 
-                if (AAnimatePage) AnimateToMalcomPage(AMainButton.FeaturesID);
-                else SelectMalcomPage(AMainButton.FeaturesID);
+                if (AAnimatePage) AnimateToMeltazoPage(AMainButton.FeaturesID);
+                else SelectMeltazoPage(AMainButton.FeaturesID);
             }
         }
 
@@ -2030,15 +2030,15 @@ namespace Meltazo
         {
             if (btnDeviceInfo.CurrentSelected)
             {
-                if (AForceLoadPage) SelectMalcomPage(MeltazoFeaturesID.ProductPage);
+                if (AForceLoadPage) SelectMeltazoPage(MeltazoFeaturesID.ProductPage);
                 return;
             }
 
             UnselectPageGroup(true, true, false);
             btnDeviceInfo.CurrentSelected = true;
 
-            if (AAnimatePage) AnimateToMalcomPage(MeltazoFeaturesID.ProductPage);
-            else SelectMalcomPage(MeltazoFeaturesID.ProductPage);
+            if (AAnimatePage) AnimateToMeltazoPage(MeltazoFeaturesID.ProductPage);
+            else SelectMeltazoPage(MeltazoFeaturesID.ProductPage);
         }
 
         void UnselectPageGroup(Boolean AMainButton, Boolean AFeatureListBox, Boolean ADeviceButton)
@@ -2265,7 +2265,7 @@ namespace Meltazo
         private void btnProfile_Click(object sender, RoutedEventArgs e)
         {
             listboxFeatures.SelectedIndex = -1;
-            AnimateToMalcomPage(MeltazoFeaturesID.Profile);
+            AnimateToMeltazoPage(MeltazoFeaturesID.Profile);
         }
 
         private void miOptions_Click(object sender, RoutedEventArgs e)
@@ -2356,13 +2356,13 @@ namespace Meltazo
                 switch (btn.Name)
                 {
                     case "rbtnDemoTHX":
-                        AnimateToMalcomPage(MeltazoFeaturesID.THXDemoPage);
+                        AnimateToMeltazoPage(MeltazoFeaturesID.THXDemoPage);
                         break;
                     case "rbtnDemoCrystalVoice":
-                        AnimateToMalcomPage(MeltazoFeaturesID.CrystalVoiceDemoPage);
+                        AnimateToMeltazoPage(MeltazoFeaturesID.CrystalVoiceDemoPage);
                         break;
                     case "rbtnDemoSBGaming":
-                        AnimateToMalcomPage(MeltazoFeaturesID.SBGamingPage);
+                        AnimateToMeltazoPage(MeltazoFeaturesID.SBGamingPage);
                         break;
                     default: 
                         break;

@@ -18,19 +18,19 @@ namespace Meltazo {
             this.InitializeComponent();
         }
 
-        public bool ShowGetRestaskID(MeltazoControl MalCtrl, out uint AIuputID) {
+        public bool ShowGetRetaskID(MeltazoControl MalCtrl, out uint AInputID) {
 
-            AIuputID = 0;
+            AInputID = 0;
             if (MalCtrl != null) {
                 UpdateMultiplexInputs(MalCtrl);
                 if (this.ShowDialog() == true) {
                     for (int i = 0; i < spnlRetaskCtrl.Children.Count; i++) {
                         if ((spnlRetaskCtrl.Children[i] as RadioButton).IsChecked == true) {
-                            AIuputID = (uint)(spnlRetaskCtrl.Children[i] as RadioButton).Tag;
+                            AInputID = (uint)(spnlRetaskCtrl.Children[i] as RadioButton).Tag;
                             break;
                         }
                     }
-                    return (AInitialInputID == AIuputID) ? false : true;
+                    return (AInitialInputID == AInputID) ? false : true;
                 }
                 else
                     return false;

@@ -11,7 +11,7 @@ namespace Meltazo
     /// <summary>
     /// Profile type
     /// </summary>
-    public enum NorvoniaProfileType
+    public enum MeltazoProfileType
     {
         ProfileTypeStandard,
         ProfileTypeCustom
@@ -25,9 +25,9 @@ namespace Meltazo
     /// <summary>
     /// Profile info 
     /// </summary>
-    public struct NorvoniaProfileInfo
+    public struct MeltazoProfileInfo
     {
-        public NorvoniaProfileType ProfileType;
+        public MeltazoProfileType ProfileType;
         public String ProfileFileName;
         public String DisplayName;
     }

@@ -10,7 +10,7 @@ using CTLib;
 namespace Meltazo
 {
     #region EVENT HANDLER
-    public delegate void SoundCoreCallbackHandler(String AEndpintID, CTSoundCore._stEventInfo AEventInfo);
+    public delegate void SoundCoreCallbackHandler(String AEndpointID, CTSoundCore._stEventInfo AEventInfo);
     public delegate void EventCallbackHandler(CTSoundCore._stEventInfo eventInfo);
     public delegate void MeltazoCallbackHandler(CTSoundCore._etEventMask AEventMask, MeltazoControlID AID, UInt32 AParam, String AEndpointID);
     #endregion

@@ -107,7 +107,7 @@ namespace Meltazo.Tests
             string file = Export("Party");
             Profiles.ImportProfile(file);
             Assert.Equal(new[] { "Default", "Party" }, Profiles.GetProfileList().ConvertAll(p => p.DisplayName));
-            Assert.Equal(NorvoniaProfileType.ProfileTypeCustom, Profiles.GetProfileList()[1].ProfileType);
+            Assert.Equal(MeltazoProfileType.ProfileTypeCustom, Profiles.GetProfileList()[1].ProfileType);
 
             string text = File.ReadAllText(file);
             File.WriteAllText(file, text.Replace(HardwareID, "USB_VID_041E_PID_3042"));
