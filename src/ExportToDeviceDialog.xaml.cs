@@ -24,13 +24,13 @@ namespace Meltazo
 
         //Hide feature defined in efx flag
         public void HideFeautureCheckbox(uint AProfileEfx) {
-            lblExpSurround.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x1);
-            lblExpCrystalizer.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x8);
-            lblExpBass.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x20);
-            lblExpSmartVolume.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x4);
-            lblExpDialogPlus.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x2);
-            lblExpBassMgt.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x40);
-            lblExpEqualizer.Visibility = GetHWProfileTHXVisibility(AProfileEfx, 0x10);
+            lblExpSurround.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_CMSS3D);
+            lblExpCrystalizer.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_CRYSTALIZER);
+            lblExpBass.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_XBASS);
+            lblExpSmartVolume.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_SVM);
+            lblExpDialogPlus.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_DIALOG_PLUS);
+            lblExpBassMgt.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_BASS_MANAGEMENT);
+            lblExpEqualizer.Visibility = GetHWProfileTHXVisibility(AProfileEfx, CTSoundCoreConst.THX_HW_PROFILE_GRAPHIC_EQ);
         }
 
         private void btnExportOK_Click(object sender, RoutedEventArgs e) {

@@ -392,87 +392,87 @@ namespace Meltazo
 
 		private MeltazoControlID GetEffectMeltazoID(uint AGroupID, uint AEffectID)
 		{
-			if (AGroupID == 0x96)
+			if (AGroupID == (uint)etCommonModule.eSC_ModulePlaybackMgr)
 			{
-				switch (AEffectID)
+				switch ((etModuleCommandPlay)AEffectID)
 				{
-					case 0:
+					case etModuleCommandPlay.eSC_ModPlayMgr_CMSS3DEnable:
 						return MeltazoControlID.THXSurroundEnable;
-					case 1:
+					case etModuleCommandPlay.eSC_ModPlayMgr_CMSS3DImmersion:
 						return MeltazoControlID.THXSurroundValue;
-					case 2:
+					case etModuleCommandPlay.eSC_ModPlayMgr_DialogPlusEnable:
 						return MeltazoControlID.THXDlgPlusEnable;
-					case 3:
+					case etModuleCommandPlay.eSC_ModPlayMgr_DialogPlusStrength:
 						return MeltazoControlID.THXDlgPlusValue;
-					case 4:
+					case etModuleCommandPlay.eSC_ModPlayMgr_SVMEnable:
 						return MeltazoControlID.THXSmrtVolEnable;
-					case 5:
+					case etModuleCommandPlay.eSC_ModPlayMgr_SVMStrength:
 						return MeltazoControlID.THXSmrtVolValue;
-					case 6:
+					case etModuleCommandPlay.eSC_ModPlayMgr_SVMMode:
 						return MeltazoControlID.THXSmrtVolMode;
-					case 7:
+					case etModuleCommandPlay.eSC_ModPlayMgr_CrystalizerEnable:
 						return MeltazoControlID.THXCrystalEnable;
-					case 8:
+					case etModuleCommandPlay.eSC_ModPlayMgr_CrystalizerLevel:
 						return MeltazoControlID.THXCrystalValue;
-					case 9:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQEnable:
 						return MeltazoControlID.EqualizerEnable;
-					case 10:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQPreampGain:
 						return MeltazoControlID.EqualizerPreamp;
-					case 11:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand0Gain:
 						return MeltazoControlID.EqualizerBand1;
-					case 12:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand1Gain:
 						return MeltazoControlID.EqualizerBand2;
-					case 13:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand2Gain:
 						return MeltazoControlID.EqualizerBand3;
-					case 14:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand3Gain:
 						return MeltazoControlID.EqualizerBand4;
-					case 15:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand4Gain:
 						return MeltazoControlID.EqualizerBand5;
-					case 16:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand5Gain:
 						return MeltazoControlID.EqualizerBand6;
-					case 17:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand6Gain:
 						return MeltazoControlID.EqualizerBand7;
-					case 18:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand7Gain:
 						return MeltazoControlID.EqualizerBand8;
-					case 19:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand8Gain:
 						return MeltazoControlID.EqualizerBand9;
-					case 20:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQBand9Gain:
 						return MeltazoControlID.EqualizerBand10;
-					case 21:
+					case etModuleCommandPlay.eSC_ModPlayMgr_BassMgtEnable:
 						return MeltazoControlID.SpkSwfMgtEnable;
-					case 22:
+					case etModuleCommandPlay.eSC_ModPlayMgr_BassMgtCrossoverFreq:
 						return MeltazoControlID.SpkSwfMgtFreqValue;
-					case 23:
+					case etModuleCommandPlay.eSC_ModPlayMgr_XBassCrossoverFreq:
 						return MeltazoControlID.THXBassFreqValue;
-					case 24:
+					case etModuleCommandPlay.eSC_ModPlayMgr_XBassEnable:
 						return MeltazoControlID.THXBassEnable;
-					case 25:
+					case etModuleCommandPlay.eSC_ModPlayMgr_XBassStrength:
 						return MeltazoControlID.THXBassValue;
-					case 0xff:
+					case etModuleCommandPlay.eSC_ModPlayMgr_GraphicEQPreset:
 						return MeltazoControlID.EqualizerActivePreset;
 					default:
 						break;
 				}
 			}
-			else if (AGroupID == 0x95)
+			else if (AGroupID == (uint)etCommonModule.eSC_ModuleVIPMgr)
 			{
-				switch (AEffectID)
+				switch ((etModuleCommandVIP)AEffectID)
 				{
-					case 0:
+					case etModuleCommandVIP.eSC_ModVIPMgr_AECEnable:
 						return MeltazoControlID.MicEchoEnable;
-					case 4:
+					case etModuleCommandVIP.eSC_ModVIPMgr_NoiseRedEnable:
 						return MeltazoControlID.MicNoiseEnable;
-					case 6:
+					case etModuleCommandVIP.eSC_ModVIPMgr_MicBeamPlusEnable:
 						return MeltazoControlID.MicVoiceFcsEnable;
-					case 8:
+					case etModuleCommandVIP.eSC_ModVIPMgr_MicBeamPlusWedgeAngle:
 						return MeltazoControlID.MicVoiceFcsValue;
-					case 10:
+					case etModuleCommandVIP.eSC_ModVIPMgr_VoiceFXEnable:
 						return MeltazoControlID.MicVoiceFXEnable;
-					case 44:
+					case etModuleCommandVIP.eSC_ModVIPMgr_SVMEnable:
 						return MeltazoControlID.MicSmrtVolEnable;
-					case 45:
+					case etModuleCommandVIP.eSC_ModVIPMgr_SVMStrength:
 						return MeltazoControlID.MicSmrtVolValue;
-					case 0xff:
+					case etModuleCommandVIP.eSC_ModVIPMgr_VoiceFXPreset:
 						return MeltazoControlID.MicVoiceFXActivePreset;
 					default:
 						break;
