@@ -1353,9 +1353,9 @@ namespace Meltazo {
         /// <param name="AID">MeltazoControlID : [in] meltazo id</param>
         /// <returns>SoundCoreObject : meltazo id supported soundcore object</returns>
         private SoundCoreObject GetSoundCoreCtrl(MeltazoControlID AID) {
-            int FeatureContID = (int)AID / 100;
+            MeltazoGroupID FeatureContID = (MeltazoGroupID)((int)AID / 100);
             // Select recording control if feature isn't associated with playback device
-            if (FeatureContID == 4 && CurrentRecordingCtrl != null)
+            if (FeatureContID == MeltazoGroupID.MicrophoneLineIn && CurrentRecordingCtrl != null)
                 return CurrentRecordingCtrl;
             // Or else select playback device
             else

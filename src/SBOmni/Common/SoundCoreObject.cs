@@ -1637,54 +1637,54 @@ namespace Meltazo
             _stParam scParamID = new _stParam();
             scParamID.contextId = CurrentContext;
 
-            switch ((int)AID / 100)
+            switch ((MeltazoGroupID)((int)AID / 100))
             {
-                case 1:
+                case MeltazoGroupID.THXTruStudioPro:
                     AssignParamIDTHXTruStudio(ref scParamID, AID);
                     break;
-                case 2:
+                case MeltazoGroupID.SpeakerHeadphone:
                     AssignParamIDSpkHP(ref scParamID, AID);
                     break;
-                case 3:
+                case MeltazoGroupID.Mixer:
                     AssignParamIDMixer(ref scParamID, AID);
                     break;
-                case 4:
+                case MeltazoGroupID.MicrophoneLineIn:
                     AssignParamIDMicLineIn(ref scParamID, AID);
                     break;
-                case 5:
+                case MeltazoGroupID.Equalizer:
                     AssignParamIDEqualizer(ref scParamID, AID);
                     break;
-                case 6:
+                case MeltazoGroupID.Karaoke:
                     AssignParamIDKaraoke(ref scParamID, AID);
                     break;
-                case 7:
+                case MeltazoGroupID.Cinematic:
                     AssignParamIDCinematic(ref scParamID, AID);
                     break;
-                case 8:
+                case MeltazoGroupID.JackSetup:
                     AssignParamIDJackSetup(ref scParamID, AID);
                     break;
-                case 9:
+                case MeltazoGroupID.Advance:
                     AssignParamIDAdvance(ref scParamID, AID);
                     break;
-                case 11:
+                case MeltazoGroupID.EAXReverb:
                     AssignParamIDEAXReverb(ref scParamID, AID);
                     break;
-                case 12:
+                case MeltazoGroupID.ScoutMode:
                     AssignParamIDScoutMode(ref scParamID, AID);
                     break;
-                case 13:
+                case MeltazoGroupID.EffectsProfile:
                     AssignParamIDHWProfile(ref scParamID, AID);
                     break;
-                case 14:
+                case MeltazoGroupID.DeviceControlPermission:
                     AssignParamIDDeviceControlPermission(ref scParamID, AID);
                     break;
-                case 15:
+                case MeltazoGroupID.Xena2Control:
                     AssignParamIDXena2Control(ref scParamID, AID);
                     break;
-                case 16:
+                case MeltazoGroupID.Battery:
                     AssignParamIDBattery(ref scParamID, AID);
                     break;
-                case 17:
+                case MeltazoGroupID.DeviceFeature:
                     AssignParamIDDeviceFeature(ref scParamID, AID);
                     break;
                 default:
