@@ -118,14 +118,14 @@ namespace Meltazo {
         }
 
         private ProfileAvatarType GetProfileAvatarType(uint AIndex) {
-            switch (AIndex) {
-            case 2:
+            switch ((etProfileCategory)AIndex) {
+            case etProfileCategory.Music:
                 return ProfileAvatarType.Music;
 
-            case 1:
+            case etProfileCategory.Movie:
                 return ProfileAvatarType.Movie;
 
-            case 3:
+            case etProfileCategory.Gaming:
                 return ProfileAvatarType.Gaming;
             } // switch
             return ProfileAvatarType.Music;

@@ -16,14 +16,14 @@ namespace Meltazo
         }
 
         public void ShowDialogWithInfo(uint AProfileIndex) {
-            switch (AProfileIndex) {
-                case 2:
+            switch ((etProfileCategory)AProfileIndex) {
+                case etProfileCategory.Music:
                     rbtnInfoMusic.IsChecked = true;
                     break;
-                case 1:
+                case etProfileCategory.Movie:
                     rbtnInfoMovie.IsChecked = true;
                     break;
-                case 3:
+                case etProfileCategory.Gaming:
                     rbtnInfoGame.IsChecked = true;
                     break;
             }
@@ -31,9 +31,9 @@ namespace Meltazo
         }
 
         private void HWProfileInfo2Window_Loaded(object sender, RoutedEventArgs e) {
-            lblInfoMusic.Content = MeltazoHWProfileUtil.GetHWProfileName(2, 0).ToUpper();
-            lblInfoMovie.Content = MeltazoHWProfileUtil.GetHWProfileName(1, 0).ToUpper();
-            lblInfoGame.Content = MeltazoHWProfileUtil.GetHWProfileName(3, 0).ToUpper();
+            lblInfoMusic.Content = MeltazoHWProfileUtil.GetHWProfileName((uint)etProfileCategory.Music, 0).ToUpper();
+            lblInfoMovie.Content = MeltazoHWProfileUtil.GetHWProfileName((uint)etProfileCategory.Movie, 0).ToUpper();
+            lblInfoGame.Content = MeltazoHWProfileUtil.GetHWProfileName((uint)etProfileCategory.Gaming, 0).ToUpper();
         }
 
         //Non-window-closing events

@@ -352,7 +352,7 @@ namespace Meltazo
 				if (profile.IsAutoSave)
 				{
 					string strResMsg;
-					if (HWProfileCount == 1 && profile.MainIndex >= 0x41)
+					if (HWProfileCount == 1 && profile.MainIndex >= (uint)etProfileCategory.Communication)
 						strResMsg = MeltazoUtil.GetResourceString("resStrConfirmToRestoreCVProfile");
 					else strResMsg = string.Format(MeltazoUtil.GetResourceString("resStrConfirmToRestoreProfile"), MeltazoHWProfileUtil.GetHWProfileName(profile.MainIndex, profile.SubIndex));
 					if (MessageBox.Show(strResMsg, App.AppTitle, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
@@ -367,7 +367,7 @@ namespace Meltazo
 					{
 						resetHWProfileDialog.Owner = System.Windows.Application.Current.MainWindow;
 						string strResMsg;
-						if (HWProfileCount == 1 && profile.MainIndex >= 0x41)
+						if (HWProfileCount == 1 && profile.MainIndex >= (uint)etProfileCategory.Communication)
 							strResMsg = MeltazoUtil.GetResourceString("resStrResetCVProfile");
 						else strResMsg = string.Format(MeltazoUtil.GetResourceString("resStrResetProfile"), MeltazoHWProfileUtil.GetHWProfileName(profile.MainIndex, profile.SubIndex));
 						ret = resetHWProfileDialog.ShowAs(strResMsg, profile.IsFactoryDefault ? false : IsProfileModified);
