@@ -1066,9 +1066,9 @@ namespace Meltazo
 		{
 			string EQPresetName = "";
 
-			switch(APresetID)
+			switch((ePresetMicEQ)APresetID)
 			{
-				case 1:
+				case ePresetMicEQ.ePresetMicEQ_Flat:
 					EQPresetName = MeltazoUtil.GetResourceString("resStrPresetFlat"); //Flat
 					break;
 				default:

@@ -407,25 +407,25 @@ namespace Meltazo
 
         private void ChangedOneButtonColor()
         {
-            switch ((int)MiniviewTHXPage.GetTHXTypeProperty(MiniTHXPage))
+            switch ((MiniviewTHXSetting)MiniviewTHXPage.GetTHXTypeProperty(MiniTHXPage))
             {
-                case 0:
+                case MiniviewTHXSetting.Surround:
                     ChangedSurroundColor(System.Convert.ToBoolean(MiniviewTHXPage.GetSurroundEnabledProperty(MiniTHXPage)));
                     break;
 
-                case 1:
+                case MiniviewTHXSetting.Crystalizer:
                     ChangedCrystalizerColor(System.Convert.ToBoolean(MiniviewTHXPage.GetCrystalizerEnabledProperty(MiniTHXPage)));
                     break;
 
-                case 2:
+                case MiniviewTHXSetting.Bass:
                     ChangedSpeakerColor(System.Convert.ToBoolean(MiniviewTHXPage.GetBassEnabledProperty(MiniTHXPage)));
                     break;
 
-                case 3:
+                case MiniviewTHXSetting.SmartVolume:
                     ChangedSmartVolColor(System.Convert.ToBoolean(MiniviewTHXPage.GetSmartVolEnabledProperty(MiniTHXPage)));
                     break;
 
-                case 4:
+                case MiniviewTHXSetting.DialogPlus:
                     ChangedDialogPlusColor(System.Convert.ToBoolean(MiniviewTHXPage.GetDialogPlusEnabledProperty(MiniTHXPage)));
                     break;
             }
