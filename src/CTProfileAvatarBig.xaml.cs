@@ -2,14 +2,13 @@ namespace Meltazo {
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Markup;
     using System.Windows.Threading;
 
 
     /// <summary>
     /// CTProfileAvatarBig.xaml 的互動邏輯
     /// </summary>
-    public partial class CTProfileAvatarBig : UserControl, IComponentConnector {       
+    public partial class CTProfileAvatarBig : UserControl {
 
         private HWProfileObject HWProObject = null;
 

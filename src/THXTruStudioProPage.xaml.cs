@@ -4,14 +4,13 @@ namespace Meltazo {
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using System.Windows.Markup;
     using System.Windows.Media.Animation;
     
     
     /// <summary>
     /// Interaction logic for THXTruStudioProPage.xaml
     /// </summary>
-    public partial class THXTruStudioProPage : MeltazoPage, System.Windows.Markup.IComponentConnector {
+    public partial class THXTruStudioProPage : MeltazoPage {
         
         private const string THXDemo = "Demo.wmv";
         
